@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using Assets.Scripts.Game.Framework;
 using LitJson;
-using SceneManage;
 
 /// <summary>
 /// Single store for the config tables and the session state. Awake creates every collection, the

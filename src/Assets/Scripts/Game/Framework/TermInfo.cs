@@ -7,11 +7,11 @@ namespace Assets.Scripts.Game.Framework
 		public int armid;
 		public int type;
 		/// <summary>
-		/// Position, rotation and scale are doubles, unlike the int positions elsewhere.
+		/// Position, rotation and scale are floats, unlike the int positions elsewhere.
 		/// </summary>
-		public double x;
-		public double y;
-		public double rotation;//rotate
-		public double scale;
+		public float x;
+		public float y;
+		public float rotation;//rotate
+		public float scale;
 	}
 }

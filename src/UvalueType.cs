@@ -1,0 +1,10 @@
+/// <summary>
+/// Which of sUnitValue's ValueInt, ValueFloat, ValueBool and ValueString holds the value.
+/// </summary>
+public enum UvalueType
+{
+    Int,
+    Float,
+    Bool,
+    String,
+}
