@@ -3,9 +3,9 @@ using Assets.Scripts.Game.Framework;
 
 /// <summary>
 /// The air-drop bomb that AtomicBombScript places above the opposing boat, its counterpart of
-/// lightningBullet: it falls at the bullet's shootSpeed, hurts the first unit or boat of the other
-/// side it touches and then goes back to the pool, or after the bullet's leftTime (1 s when that is
-/// 0) if it hits nothing.
+/// lightningBullet: it falls at the bullet's shootSpeed, hurts the first unit or box of the other
+/// side it touches (a box by 1) and then goes back to the pool, or after the bullet's leftTime (1 s
+/// when that is 0) if it hits nothing.
 /// </summary>
 public class AtomicBombBullet : MonoBehaviour
 {
@@ -50,6 +50,14 @@ public class AtomicBombBullet : MonoBehaviour
         if (collider.gameObject.CompareTag("Player") || collider.gameObject.CompareTag("Enemy"))
         {
             if (BeHurt(collider.gameObject, damage))
+            {
+                HideObj();
+            }
+        }
+        // The box it is dropped on is tagged "Boat"; like every other projectile it takes 1 there.
+        if (collider.gameObject.CompareTag("Boat"))
+        {
+            if (BeHurt(collider.gameObject, 1))
             {
                 HideObj();
             }

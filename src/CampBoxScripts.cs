@@ -6,7 +6,7 @@ public class CampBoxScripts : MonoBehaviour {
     int posy;
 
     /// <summary>
-    /// This is the box's map cell, sent as integer x and y.
+    /// This is the box's map cell, sent as x and y.
     /// </summary>
     public void Init(int x,int y)
     {
@@ -18,8 +18,8 @@ public class CampBoxScripts : MonoBehaviour {
     {
         Hashtable table = new Hashtable();
         table.Clear();
-        table.Add("x", posx);
-        table.Add("y", posy);
+        table.Add("x", posx.ToString());
+        table.Add("y", posy.ToString());
         // The waiting indicator is started here, but this script never ends it.
         Singleton<GsGameNet>.Instance.GetGameData("getholdmapgift", table);
         Singleton<UIManager>.Instance.StartWaiting(0);

@@ -753,6 +753,7 @@ public class GsGameNet :Singleton<GsGameNet> {
     {
         // All requests are issued in this frame before _isDone is set; replies arrive only after a
         // yield, so OnRecvConfig cannot finish the count before every table is requested.
+        _updataCount = 0;
         for (int i = 0; i < Singleton<GsGameData>.Instance.strConfig.Count; i++)
         {			
             SendConfig(Singleton<GsGameData>.Instance.strConfig[i]);
@@ -791,8 +792,8 @@ public class GsGameNet :Singleton<GsGameNet> {
         // "table" member.
         Singleton<FileUtils>.Instance.WriteFile(tbname + ".txt", json.ToJson());
 
-        // _updataCount is never reset; completion fires only on the reply that makes it equal to
-        // strConfig.Count, e.g. the third of three changed tables.
+        // Completion fires on the reply that makes _updataCount equal to strConfig.Count, e.g. the
+        // third of three changed tables.
         _updataCount ++;
         if (_updataCount == Singleton<GsGameData>.Instance.strConfig.Count && _isDone == true)
         {

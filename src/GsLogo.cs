@@ -137,6 +137,11 @@ public class GsLogo : MonoBehaviour
             yield return null;
         }
         StopCoroutine(LoadCfg());
+        // GsLogin needs the server list, and a required update stops here: wait for the config flow.
+        while (!IsLoad)
+        {
+            yield return null;
+        }
         Singleton<SceneManage>.Instance.ChangeScene(SceneManage.SceneId.GsLogin, true, false);
     }
 

@@ -1,8 +1,10 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
-/// Script of the port scene GsMain. Not written yet apart from the pay state that RechargePanel
-/// hands over.
+/// Script of the port scene GsMain: shows the player's name, gold and diamonds, the sign-in red
+/// point, and leads to the port's panels (opened as forms named as their prefabs under
+/// Prefabs/UIForms) and to the other scenes.
 /// </summary>
 public class GsMainPage : MonoBehaviour
 {
@@ -10,4 +12,124 @@ public class GsMainPage : MonoBehaviour
     /// The latest pay state from a recharge reply.
     /// </summary>
     public static string payData;
+
+    public Transform UICanvas;
+    public Text _name;
+    public Text _gold;
+    public Text _diamond;
+    public Image _flag;
+    public GameObject goRegisterPoint;
+
+    void Awake()
+    {
+        Messenger.AddListener("glodNum", setGold);
+        Messenger.AddListener("diamondNum", setDiamond);
+        Messenger.AddListener("flagChange", setFlag);
+        Messenger.AddListener("RegisterRedPoint", HideRegisterPoint);
+        Messenger.AddListener("flagBtn", OpenBtn);
+    }
+
+    void Start()
+    {
+        // The drill's return button leaves the game paused.
+        Time.timeScale = 1;
+        _name.text = Singleton<GsGameData>.Instance.player.nickname;
+        setGold();
+        setDiamond();
+        setFlag();
+        goRegisterPoint.SetActive(Singleton<GsGameData>.Instance.cansign == 1);
+        OpenBtn();
+        // The guide starts here when its step points at the port.
+        Assets.Scripts.Game.Framework.zGuideCfg cfg;
+        if (!Singleton<GsGameData>.Instance.IsNoviceGuide && Singleton<GsGameData>.Instance.guideCfgMap.TryGetValue(Singleton<GsGameData>.Instance.nStep, out cfg) && GameObject.Find(cfg.highlightpath) != null)
+        {
+            Singleton<ToolCode>.Instance.StartGuide();
+        }
+    }
+
+    void OnDestroy()
+    {
+        Messenger.RemoveListener("glodNum", setGold);
+        Messenger.RemoveListener("diamondNum", setDiamond);
+        Messenger.RemoveListener("flagChange", setFlag);
+        Messenger.RemoveListener("RegisterRedPoint", HideRegisterPoint);
+        Messenger.RemoveListener("flagBtn", OpenBtn);
+    }
+
+    private void setGold()
+    {
+        _gold.text = Singleton<GsGameData>.Instance.player.gold.ToString();
+    }
+
+    private void setDiamond()
+    {
+        _diamond.text = Singleton<GsGameData>.Instance.player.diamond.ToString();
+    }
+
+    /// <summary>
+    /// The player's flag, as the world map shows it; ShowIconFlags also sets the camp (faceType)
+    /// that the flag panel opens on.
+    /// </summary>
+    private void setFlag()
+    {
+        _flag.sprite = Singleton<GsResourceManager>.Instance.IconFlags[Config.Instance.ShowIconFlags(Singleton<GsGameData>.Instance.player.face)];
+    }
+
+    /// <summary>
+    /// The novice guide opens the port's buttons step by step ("flagBtn" after a step): the button
+    /// that a step with openbtn 1 highlights shows from that step on.
+    /// </summary>
+    private void OpenBtn()
+    {
+        foreach (Assets.Scripts.Game.Framework.zGuideCfg cfg in Singleton<GsGameData>.Instance.guideCfgMap.Values)
+        {
+            Transform btn = cfg.openbtn == 1 ? UICanvas.Find(cfg.highlightpath.Substring(cfg.highlightpath.IndexOf('/') + 1)) : null;
+            if (btn != null)
+            {
+                btn.gameObject.SetActive(Singleton<GsGameData>.Instance.IsNoviceGuide || cfg.id <= Singleton<GsGameData>.Instance.nStep);
+            }
+        }
+    }
+
+    private void HideRegisterPoint()
+    {
+        goRegisterPoint.SetActive(false);
+    }
+
+    /// <summary>
+    /// Opens the port panel formName from Prefabs/UIForms/formName (each port button passes its
+    /// panel's name).
+    /// </summary>
+    public void OnClickForm(string formName)
+    {
+        Singleton<UIManager>.Instance.CreateForm(UICanvas, formName, "Prefabs/UIForms/" + formName);
+    }
+
+    public void OnClickHome()
+    {
+        Singleton<SceneManage>.Instance.ChangeScene(SceneManage.SceneId.GsHome, true);
+    }
+
+    /// <summary>
+    /// ChangeScene records the port in GsGameData.Scene, where the ship builder's cancel returns.
+    /// </summary>
+    public void OnClickCreateBoat()
+    {
+        Singleton<SceneManage>.Instance.ChangeScene(SceneManage.SceneId.GsCreateBoat, true);
+    }
+
+    public void OnClickWorldMap()
+    {
+        Singleton<SceneManage>.Instance.ChangeScene(SceneManage.SceneId.GsWorldMap, true);
+    }
+
+    /// <summary>
+    /// A drill: with no enemy formation GsAttack fights the attack formation against the player's
+    /// own defence.
+    /// </summary>
+    public void OnClickDrill()
+    {
+        Singleton<GsGameData>.Instance.offenBoatData = string.Empty;
+        Singleton<SceneManage>.Instance.ChangeScene(SceneManage.SceneId.GsAttack, true);
+    }
 }

@@ -1,12 +1,134 @@
 using UnityEngine;
+using UnityEngine.UI;
+using Assets.Scripts.Game.Framework;
 
 /// <summary>
-/// Shows a novice-guide step that points at an object by hierarchy path. Part of the novice guide,
-/// not written yet.
+/// Shows a novice-guide step: the form "GuidePanel" with the step's text, the maid, the frame and
+/// the hand at the positions of its conf_guide row, pointed at the object at a hierarchy path. The
+/// panel is kept on this object across scene loads, so a step begun while its screen is still
+/// loading waits, hidden, until the object appears. The object is then raised above the panel (its
+/// own Canvas and GraphicRaycaster) and clicking it reports the step (ToolCode.RQGuide); the steps
+/// that the screens report themselves (a purchase, a drag, a save, a sail) highlight an object that
+/// is not clicked itself, such as a list. A step with a closepos is an explanation that its close
+/// button reports too; one with a breakguide shows the skip button there.
 /// </summary>
 public class GuideManager : Singleton<GuideManager>
 {
+    private GameObject panel;
+    private string highlightPath;
+    private int step;
+    private GameObject target;
+    private bool raised;
+
+    void Awake()
+    {
+        // The guide is drawn over every screen.
+        gameObject.AddComponent<Canvas>().sortingOrder = 100;
+    }
+
     public void StartGuide(string highlightPath, int step)
     {
+        zGuideCfg cfg;
+        if (!Singleton<GsGameData>.Instance.guideCfgMap.TryGetValue(step, out cfg))
+        {
+            return;
+        }
+        if (panel != null && this.step == step && this.highlightPath == highlightPath)
+        {
+            return;
+        }
+        Release();
+        this.highlightPath = highlightPath;
+        this.step = step;
+        GameObject form = Singleton<UIManager>.Instance.CreateForm(transform, "GuidePanel", "Prefabs/UIForms/GuidePanel");
+        if (form != panel)
+        {
+            panel = form;
+            panel.transform.Find("close").GetComponent<Button>().onClick.AddListener(Singleton<ToolCode>.Instance.RQGuide);
+            panel.transform.Find("breakguide").GetComponent<Button>().onClick.AddListener(Singleton<ToolCode>.Instance.OnBreakguide);
+        }
+        panel.transform.Find("text").GetComponent<Text>().text = cfg.describe;
+        Place("Maidicon", cfg.Maidiconpos);
+        Place("frame", cfg.framepos);
+        Place("hand", cfg.handpos);
+        Place("text", cfg.textpos);
+        Place("close", cfg.closepos);
+        Place("breakguide", cfg.breakguide);
+        panel.SetActive(string.IsNullOrEmpty(highlightPath));
+        Update();
+    }
+
+    /// <summary>
+    /// Shows a child of the panel at "x,y", or hides it when pos is empty.
+    /// </summary>
+    private void Place(string child, string pos)
+    {
+        Transform t = panel.transform.Find(child);
+        t.gameObject.SetActive(!string.IsNullOrEmpty(pos));
+        if (!string.IsNullOrEmpty(pos))
+        {
+            string[] xy = pos.Split(',');
+            t.localPosition = new Vector3(float.Parse(xy[0]), float.Parse(xy[1]), 0);
+        }
+    }
+
+    /// <summary>
+    /// Looks for the highlighted object until it appears, and again when its screen is left; lets
+    /// go of it when the panel is closed.
+    /// </summary>
+    void Update()
+    {
+        if (panel == null && target != null)
+        {
+            Release();
+        }
+        if (panel == null || string.IsNullOrEmpty(highlightPath) || target != null)
+        {
+            return;
+        }
+        panel.SetActive(false);
+        target = GameObject.Find(highlightPath);
+        if (target == null)
+        {
+            return;
+        }
+        raised = target.transform is RectTransform && target.GetComponent<Canvas>() == null;
+        if (raised)
+        {
+            Canvas canvas = target.AddComponent<Canvas>();
+            canvas.overrideSorting = true;
+            canvas.sortingOrder = 101;
+            target.AddComponent<GraphicRaycaster>();
+        }
+        EventTriggerListener.Get(target).onClick += OnClickTarget;
+        panel.SetActive(true);
+    }
+
+    private void OnClickTarget(GameObject go)
+    {
+        GsGameData data = Singleton<GsGameData>.Instance;
+        if (panel != null && data.nStep == step && !data.IsNoviceGuide)
+        {
+            Release();
+            Singleton<ToolCode>.Instance.RQGuide();
+        }
+    }
+
+    /// <summary>
+    /// Lets go of the highlighted object: its click no longer reports, and it is lowered again.
+    /// </summary>
+    private void Release()
+    {
+        if (target != null)
+        {
+            EventTriggerListener.Get(target).onClick -= OnClickTarget;
+            if (raised)
+            {
+                Destroy(target.GetComponent<GraphicRaycaster>());
+                Destroy(target.GetComponent<Canvas>());
+            }
+        }
+        target = null;
+        highlightPath = null;
     }
 }

@@ -18,9 +18,11 @@ public class RechargePanel : Singleton<RechargePanel>
     {
         table = new Hashtable();
         table.Clear();
+        Messenger.AddListener<JsonData>("getinfo", OnLoadPaystate);
     }
     void Start()
     {
+        Singleton<GsGameNet>.Instance.GetGameData("getinfo", table);
     }
 
     public void Load()

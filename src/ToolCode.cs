@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Assets.Scripts.Game.Framework;
@@ -11,47 +12,103 @@ public class ToolCode : Singleton<ToolCode>
     private static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
     /// <summary>
-    /// Shows the guide step GsGameData.nStep. Part of the novice guide, not written yet.
+    /// Shows the guide step GsGameData.nStep: the GuidePanel pointed at the object its conf_guide row
+    /// highlights. The steps that sail to a tile marked with ef_guide (their highlight is such a
+    /// marker) first mark the four tiles next to the start, which the updateguide reply hides again.
     /// </summary>
     public void StartGuide()
     {
+        GsGameData data = Singleton<GsGameData>.Instance;
+        zGuideCfg cfg;
+        if (data.IsNoviceGuide || !data.guideCfgMap.TryGetValue(data.nStep, out cfg))
+        {
+            return;
+        }
+        if (cfg.highlightpath.EndsWith("ef_guide"))
+        {
+            ShowGuideMarks();
+        }
+        Singleton<GuideManager>.Instance.StartGuide(cfg.highlightpath, data.nStep);
     }
 
     /// <summary>
-    /// Reports the finished guide step to the server. Part of the novice guide, not written yet.
+    /// Reports the step GsGameData.nStep done (updateguide with its guideid); the reply records the
+    /// done ids and begins the next step.
     /// </summary>
     public void RQGuide()
     {
+        GsGameData data = Singleton<GsGameData>.Instance;
+        if (data.IsNoviceGuide || !data.guideCfgMap.ContainsKey(data.nStep))
+        {
+            return;
+        }
+        Hashtable table = new Hashtable();
+        table.Add("guideid", data.nStep.ToString());
+        Singleton<UIManager>.Instance.StartWaiting(0);
+        Singleton<GsGameNet>.Instance.GetGameData("updateguide", table);
     }
 
     /// <summary>
-    /// Leaves the guide when the player breaks away from it. Part of the novice guide, not written
-    /// yet.
+    /// Skips the rest of the guide (the world map's skip and the skip button of a step with a
+    /// breakguide): the server records every step, and its reply closes the guide and hides the
+    /// ef_guide markers, so they are shown first.
     /// </summary>
     public void OnBreakguide()
     {
+        GsGameData data = Singleton<GsGameData>.Instance;
+        if (data.IsNoviceGuide)
+        {
+            return;
+        }
+        data.Isbreakguide = true;
+        ShowGuideMarks();
+        Hashtable table = new Hashtable();
+        table.Add("breakguide", "1");
+        Singleton<UIManager>.Instance.StartWaiting(0);
+        Singleton<GsGameNet>.Instance.GetGameData("updateguide", table);
     }
 
     /// <summary>
-    /// Sets GsGameData.IsNoviceGuide, true when the guide is finished: the comma list strGuideid
-    /// holds the last guide step, the highest id in conf_guide. A new player's empty list is not
-    /// finished; with no guide table loaded there is no guide to show, so it counts as finished.
+    /// The ef_guide markers on the four tiles next to the start (50,50), on those of the tiles the
+    /// world map shows.
+    /// </summary>
+    private void ShowGuideMarks()
+    {
+        string[] tiles = { "50,51", "50,49", "49,50", "51,50" };
+        foreach (string tile in tiles)
+        {
+            GameObject go = GameObject.Find(tile);
+            if (go != null && go.GetComponent<IPoolObject>() != null)
+            {
+                go.GetComponent<IPoolObject>().ShowEffects();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Sets GsGameData.nStep to the first conf_guide step (by id) that the comma list strGuideid
+    /// does not hold (the list also holds the claimed explore rewards), and IsNoviceGuide, true when
+    /// every step is done; nStep is then one past the last step, so the screens' step checks treat
+    /// the player as beyond the guide. With no guide table there is no guide. Isbreakguide, which
+    /// holds the world map's guide back, is cleared while the guide runs.
     /// </summary>
     public void IsGuideComplete()
     {
         GsGameData data = Singleton<GsGameData>.Instance;
-        if (data.guideCfgMap.Count == 0)
+        List<string> done = new List<string>((data.strGuideid ?? string.Empty).Split(','));
+        List<int> ids = new List<int>(data.guideCfgMap.Keys);
+        ids.Sort();
+        data.nStep = ids.Count == 0 ? 0 : ids[ids.Count - 1] + 1;
+        foreach (int id in ids)
         {
-            data.IsNoviceGuide = true;
-            return;
+            if (!done.Contains(id.ToString()))
+            {
+                data.nStep = id;
+                break;
+            }
         }
-        int last = 0;
-        foreach (int id in data.guideCfgMap.Keys)
-        {
-            last = Math.Max(last, id);
-        }
-        string[] ids = (data.strGuideid ?? string.Empty).Split(',');
-        data.IsNoviceGuide = Array.IndexOf(ids, last.ToString()) >= 0;
+        data.IsNoviceGuide = ids.Count == 0 || data.nStep > ids[ids.Count - 1];
+        data.Isbreakguide = data.IsNoviceGuide;
     }
 
     /// <summary>
@@ -113,32 +170,12 @@ public class ToolCode : Singleton<ToolCode>
     }
 
     /// <summary>
-    /// Sets GsGameData.fDegree, the exploration progress bar from 0 to 1. The config_explore
-    /// rewards, ordered by percent (the opened-tile count each needs), sit at equal steps along
-    /// the bar, and the opened-tile count moves between them: with rewards at 10 and 30 tiles, 20
-    /// opened tiles give 0.75.
+    /// Sets GsGameData.fDegree, the share of the sea explored: the opened tiles over the tiles of
+    /// the map table.
     /// </summary>
     public void SeaCompletionDegree()
     {
         GsGameData data = Singleton<GsGameData>.Instance;
-        List<float> marks = new List<float>();
-        foreach (XploreCfg cfg in data.DicXploreCfg.Values)
-        {
-            marks.Add(cfg.percent);
-        }
-        marks.Sort();
-        int opened = data.openMapList.Count;
-        float degree = marks.Count == 0 ? 0 : 1;
-        float low = 0;
-        for (int i = 0; i < marks.Count; i++)
-        {
-            if (opened < marks[i])
-            {
-                degree = (i + (opened - low) / (marks[i] - low)) / marks.Count;
-                break;
-            }
-            low = marks[i];
-        }
-        data.fDegree = degree;
+        data.fDegree = data.mapitemCfg.Count == 0 ? 0 : (float)data.openMapList.Count / data.mapitemCfg.Count;
     }
 }

@@ -16,7 +16,7 @@ public sealed class GameSession : IDisposable
     public string DataDir;
     public readonly List<string> Log = new List<string>();
 
-    public GameSession(string platform = "WindowsEditor", string dataDir = null, GameServer server = null)
+    public GameSession(string platform = "WindowsEditor", string dataDir = null, GameServer server = null, bool guide = false)
     {
         Server = server;
         if (Server == null)
@@ -24,9 +24,13 @@ public sealed class GameSession : IDisposable
             Server = new GameServer();
             Server.Start(0);
         }
+        // New players skip the novice guide unless the test is about it (guide: true).
+        Server.NewPlayersGuideDone = !guide;
         DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataDir);
         EngineRuntime.Reset();
+        // Listeners left by the last session's scripts (e.g. GsLogin's "login" when it ended before a log-in).
+        ((System.Collections.IDictionary)typeof(Messenger).GetField("eventTable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
         Debug.logMessageReceived += OnLog;
         Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform);
         Application.persistentDataPath = DataDir;
@@ -59,6 +63,23 @@ public sealed class GameSession : IDisposable
     }
 
     public string Show() { return EngineRuntime.Show(); }
+
+    /// <summary>From a fresh session: start, log in by name (WindowsEditor), give a new account the nickname
+    /// name (3 to 8 characters), and wait until the port GsMain shows the player.</summary>
+    public void EnterPort(string name)
+    {
+        Load();
+        WaitScene("GsLogin");
+        Type("UICanvas/windows/txt_username", name);
+        Click("UICanvas/windows/btn_login");
+        WaitFor(() => Scene == "GsCreatePlayer" || Scene == "GsMain", 60, "GsCreatePlayer or GsMain");
+        if (Scene == "GsCreatePlayer")
+        {
+            Type("UICanvas/input", name);
+            Click("UICanvas/btn_ok");
+        }
+        WaitFor(() => Scene == "GsMain" && EngineRuntime.FindPath("UICanvas/head/_name").GetComponent<UnityEngine.UI.Text>().text != "", 60, "the port");
+    }
 
     public bool Logged(string text) { lock (Log) return Log.Exists(l => l.Contains(text)); }
 

@@ -21,7 +21,8 @@ namespace GameServerStub
                 }
                 return Enter(FindPlayer(name) ?? CreatePlayer(name));
             });
-            // Web: account and password; accounts come from the registration (AddAccount / --account).
+            // Web: account and password; the first password given to an account (at its first weblogin, or by
+            // AddAccount / --account) is its password.
             On("weblogin", Kind.Login, (form, p) =>
             {
                 string name = Field(form, "username").Trim();
@@ -30,11 +31,7 @@ namespace GameServerStub
                 {
                     throw new GameError("账号密码不能为空！");
                 }
-                Player player = FindPlayer(name);
-                if (player == null)
-                {
-                    throw new GameError("账号不存在，请先注册");
-                }
+                Player player = FindPlayer(name) ?? CreatePlayer(name);
                 if (player.Password == null)
                 {
                     player.Password = password;
@@ -156,8 +153,8 @@ namespace GameServerStub
             d["lasttime"] = p.LastTime;
             d["warState"] = p.PvpDone + "/" + p.PvpTotal + "," + p.CampWin;
             d["holdmapstate"] = p.HoldMapState;
-            d["giftsmaps"] = Arr();
-            d["mzlist"] = Arr();
+            d["giftsmaps"] = GiftsMaps(p);
+            d["mzlist"] = GirlList(p);
             // The seven sign-in rewards, from conf_sign.
             d["signdata"] = Arr();
             JsonData sign = Rows("conf_sign");

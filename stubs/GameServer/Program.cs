@@ -200,6 +200,10 @@ namespace GameServerStub
                     }
                 }
                 JsonData result = route.Handler(form, p);
+                if (p != null)
+                {
+                    ActionDone(action, p);
+                }
                 // A handler that needs members beside data (meizilist, maillist) returns the whole reply.
                 reply = result != null && result.IsObject && result.ContainsKey("errorno") ? result : Ok(result);
             }
@@ -219,6 +223,9 @@ namespace GameServerStub
             if (Log != null) Log.WriteLine(action + " uid=" + Get(form, "uid") + " -> " + (int)reply["errorno"] + " " + (string)reply["msg"]);
             return reply;
         }
+
+        /// <summary>After a player action that succeeded (ActionsPort.cs counts the daily tasks).</summary>
+        partial void ActionDone(string action, Player p);
 
         /// <summary>The success envelope around data ({} when null).</summary>
         public static JsonData Ok(JsonData data)
@@ -311,7 +318,7 @@ namespace GameServerStub
             return form;
         }
 
-        /// <summary>dotnet run --project stubs/GameServer -- [--port N] [--version V] [--must] [--account NAME:PASSWORD]...</summary>
+        /// <summary>dotnet run --project stubs/GameServer -- [--port N] [--version V] [--must] [--guide-done] [--account NAME:PASSWORD]...</summary>
         public static int Main(string[] args)
         {
             GameServer server = new GameServer();
@@ -329,12 +336,15 @@ namespace GameServerStub
                     case "--must":
                         server.MustUpdate = true;
                         break;
+                    case "--guide-done":
+                        server.NewPlayersGuideDone = true;
+                        break;
                     case "--account":
                         string[] a = args[++i].Split(':', 2);
                         server.AddAccount(a[0], a.Length > 1 ? a[1] : null);
                         break;
                     default:
-                        Console.Error.WriteLine("usage: GameServer [--port N] [--version V] [--must] [--account NAME:PASSWORD]");
+                        Console.Error.WriteLine("usage: GameServer [--port N] [--version V] [--must] [--guide-done] [--account NAME:PASSWORD]");
                         return 2;
                 }
             }

@@ -61,6 +61,8 @@ namespace GameServerStub
         public List<Mail> Mails = new List<Mail>();
         public List<TaskState> Tasks = new List<TaskState>();
         public List<LogEntry> Logs = new List<LogEntry>();
+        /// <summary>Owned home characters by id (ActionsHome.cs).</summary>
+        public Dictionary<string, Girl> Girls = GameServer.StartGirls();
     }
 
     public partial class GameServer
@@ -137,6 +139,10 @@ namespace GameServerStub
                 }
             }
             p.OpenTiles.AddRange(StartTiles);
+            if (NewPlayersGuideDone)
+            {
+                p.GuideIds = AllGuideIds(p.GuideIds);
+            }
             return p;
         }
 

@@ -1,7 +1,8 @@
 // Part of the engine stand-in for Unity (UnityEngine): the host's commands, in place of touch and screen.
 // EngineRuntime (see EngineRuntime.cs for the loop) gives the host program and the tests:
 //   FindPath(path)       object at "root/child/child" (active objects first, then inactive ones; a path that
-//                        does not start at a root is matched like GameObject.Find)
+//                        does not start at a root is matched like GameObject.Find; "row[1]" is the second
+//                        of the siblings named row)
 //   Click(path)          pointer enter/down/up/click/exit on it (Button.onClick, Toggle flip, pointer
 //                        handlers up the hierarchy as Unity's event system does; OnMouseDown/Up on a collider)
 //   Type(path, text)     InputField.text = text (onValueChanged, then onEndEdit)
@@ -46,7 +47,7 @@ namespace UnityEngine
         }
         static GameObject Walk(Transform t, string[] parts, int i, bool activeOnly)
         {
-            if (t.m_go.m_name != parts[i] || (activeOnly && !t.m_go.m_active)) return null;
+            if (!Named(t, parts[i]) || (activeOnly && !t.m_go.m_active)) return null;
             if (i == parts.Length - 1) return t.m_go;
             foreach (Transform c in t.m_children)
             {
@@ -54,6 +55,16 @@ namespace UnityEngine
                 if (!(g is null)) return g;
             }
             return null;
+        }
+
+        // "name[k]" in a path: the k-th (from 0) of the siblings called name (rows copied from one prefab).
+        static bool Named(Transform t, string part)
+        {
+            if (t.m_go.m_name == part) return true;
+            int b = part.LastIndexOf('[');
+            if (b <= 0 || !part.EndsWith("]") || !int.TryParse(part.Substring(b + 1, part.Length - b - 2), out int k) || t.m_go.m_name != part.Substring(0, b)) return false;
+            List<Transform> sib = t.m_parent is null ? s_roots.ConvertAll(r => r.m_transform) : t.m_parent.m_children;
+            return sib.FindAll(x => x.m_go.m_name == t.m_go.m_name).IndexOf(t) == k;
         }
 
         static string Target(string path, out GameObject go)
@@ -200,7 +211,10 @@ namespace UnityEngine
             if (ped == null) return null;
             if (!(ped.pointerPress is null) && !ped.pointerPress.m_destroyed) Send<IPointerUpHandler>(ped.pointerPress, h => h.OnPointerUp(ped));
             if (dragged && !(drag is null) && !drag.m_destroyed) Send<IEndDragHandler>(drag, h => h.OnEndDrag(ped));
-            if (!dragged && !(pressed is null) && pressed.activeInHierarchy)
+            // As in Unity, a release away from the pressed object (moved off its rect) clicks nothing.
+            bool away = !(pressed is null) && pressed.m_transform is RectTransform rt
+                && (Math.Abs(ped.position.x - ScreenPos(pressed).x) > rt.sizeDelta.x / 2 || Math.Abs(ped.position.y - ScreenPos(pressed).y) > rt.sizeDelta.y / 2);
+            if (!dragged && !away && !(pressed is null) && pressed.activeInHierarchy)
             {
                 GameObject click = Handler<IPointerClickHandler>(pressed);
                 if (!(click is null) && ReferenceEquals(click, ped.pointerPress)) Send<IPointerClickHandler>(click, h => h.OnPointerClick(ped));

@@ -471,7 +471,9 @@ namespace UnityEngine
         // Empties the world: destroys every object (kept ones too), stops coroutines/invokes, resets time and input.
         public static void Reset()
         {
-            foreach (GameObject g in s_roots.ToArray()) DestroyNow(g);
+            // An OnDestroy may make a new singleton object (GsHome.OnDestroy reaches GsGameData): destroy those too.
+            for (int pass = 0; pass < 4 && s_roots.Count > 0; pass++)
+                foreach (GameObject g in s_roots.ToArray()) DestroyNow(g);
             s_roots.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroys.Clear(); s_ticking.Clear();
             s_fixedAccum = 0; s_quit = false;
             Time.ResetClock();

@@ -346,7 +346,8 @@ namespace UnityEngine
             if (s_types.TryGetValue(key, out Type found)) return found;
             for (int pass = 0; pass < 2 && found == null; pass++)
             {
-                if (pass == 1) { try { Assembly.Load(new AssemblyName("Game")); } catch { } }
+                // The game and the plug-ins it references (ShareSDK's component sits in a scene).
+                if (pass == 1) { try { foreach (AssemblyName r in Assembly.Load(new AssemblyName("Game")).GetReferencedAssemblies()) Assembly.Load(r); } catch { } }
                 List<Type> hits = new List<Type>();
                 foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
                 {

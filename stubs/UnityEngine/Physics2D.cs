@@ -109,8 +109,9 @@ namespace UnityEngine
         public Collider2D otherCollider { get { return m_other; } }
         public Rigidbody2D rigidbody { get { return m_collider.attachedRigidbody; } }
         public Rigidbody2D otherRigidbody { get { return m_other.attachedRigidbody; } }
-        public GameObject gameObject { get { return m_collider.gameObject; } }
-        public Transform transform { get { return m_collider.transform; } }
+        // As in Unity: the incoming body's object when it has one (a boat's plank gives the boat).
+        public GameObject gameObject { get { Rigidbody2D rb = rigidbody; return rb != null ? rb.gameObject : m_collider.gameObject; } }
+        public Transform transform { get { return gameObject.transform; } }
         public Vector2 relativeVelocity { get { return m_relVel; } }
         public ContactPoint2D[] contacts { get { return m_contacts; } }
         public bool enabled { get { return true; } }
@@ -248,7 +249,7 @@ namespace UnityEngine
                     depth -= 0.01f;
                     if (depth > 0)
                     {
-                        if (da && db) { Push(ra, n, depth / 2); Push(rb, -n, depth / 2); }
+                        if (da && db) { float wa = rb.m_Mass / (ra.m_Mass + rb.m_Mass); Push(ra, n, depth * wa); Push(rb, -n, depth * (1 - wa)); }
                         else if (da) Push(ra, n, depth);
                         else Push(rb, -n, depth);
                     }

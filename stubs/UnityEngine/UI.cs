@@ -295,7 +295,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : UIBehaviour
+    // Takes the pointer's press itself (as in the engine), so a click on a button or toggle inside an object
+    // with its own pointer handlers (a list row) reaches the button or toggle.
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
         internal bool m_Interactable = true;
@@ -309,6 +311,8 @@ namespace UnityEngine.UI
         {
             return m_Interactable;
         }
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     public class Button : Selectable, IPointerClickHandler
