@@ -76,14 +76,14 @@ public class GsMainPage : MonoBehaviour
     }
 
     /// <summary>
-    /// The novice guide opens the port's buttons step by step ("flagBtn" after a step): the button
-    /// that a step with openbtn 1 highlights shows from that step on.
+    /// The novice guide opens the port's buttons step by step ("flagBtn" after a step): a button of
+    /// the port or its panels that a step opens (openbtn 1) shows from that step on.
     /// </summary>
     private void OpenBtn()
     {
         foreach (Assets.Scripts.Game.Framework.zGuideCfg cfg in Singleton<GsGameData>.Instance.guideCfgMap.Values)
         {
-            Transform btn = cfg.openbtn == 1 ? UICanvas.Find(cfg.highlightpath.Substring(cfg.highlightpath.IndexOf('/') + 1)) : null;
+            Transform btn = cfg.openbtn == 1 && cfg.highlightpath.StartsWith("UICanvas/") ? UICanvas.Find(cfg.highlightpath.Substring("UICanvas/".Length)) : null;
             if (btn != null)
             {
                 btn.gameObject.SetActive(Singleton<GsGameData>.Instance.IsNoviceGuide || cfg.id <= Singleton<GsGameData>.Instance.nStep);

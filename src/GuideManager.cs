@@ -7,10 +7,10 @@ using Assets.Scripts.Game.Framework;
 /// the hand at the positions of its conf_guide row, pointed at the object at a hierarchy path. The
 /// panel is kept on this object across scene loads, so a step begun while its screen is still
 /// loading waits, hidden, until the object appears. The object is then raised above the panel (its
-/// own Canvas and GraphicRaycaster) and clicking it reports the step (ToolCode.RQGuide); the steps
-/// that the screens report themselves (a purchase, a drag, a save, a sail) highlight an object that
-/// is not clicked itself, such as a list. A step with a closepos is an explanation that its close
-/// button reports too; one with a breakguide shows the skip button there.
+/// own Canvas and GraphicRaycaster). A step with openbtn 1 opens that object as a button: clicking
+/// it does the step, which the panel reports (ToolCode.RQGuide); the other steps are reported by
+/// their screens (a purchase, a drag, a save, a sail). A step with a closepos is an explanation that
+/// its close button reports; one with a breakguide shows the skip button there.
 /// </summary>
 public class GuideManager : Singleton<GuideManager>
 {
@@ -19,6 +19,7 @@ public class GuideManager : Singleton<GuideManager>
     private int step;
     private GameObject target;
     private bool raised;
+    private bool openbtn;
 
     void Awake()
     {
@@ -40,6 +41,7 @@ public class GuideManager : Singleton<GuideManager>
         Release();
         this.highlightPath = highlightPath;
         this.step = step;
+        openbtn = cfg.openbtn == 1;
         GameObject form = Singleton<UIManager>.Instance.CreateForm(transform, "GuidePanel", "Prefabs/UIForms/GuidePanel");
         if (form != panel)
         {
@@ -100,7 +102,10 @@ public class GuideManager : Singleton<GuideManager>
             canvas.sortingOrder = 101;
             target.AddComponent<GraphicRaycaster>();
         }
-        EventTriggerListener.Get(target).onClick += OnClickTarget;
+        if (openbtn)
+        {
+            EventTriggerListener.Get(target).onClick += OnClickTarget;
+        }
         panel.SetActive(true);
     }
 
@@ -121,7 +126,10 @@ public class GuideManager : Singleton<GuideManager>
     {
         if (target != null)
         {
-            EventTriggerListener.Get(target).onClick -= OnClickTarget;
+            if (openbtn)
+            {
+                EventTriggerListener.Get(target).onClick -= OnClickTarget;
+            }
             if (raised)
             {
                 Destroy(target.GetComponent<GraphicRaycaster>());
