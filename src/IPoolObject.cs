@@ -89,6 +89,7 @@ public class IPoolObject : Singleton<IPoolObject>
                     if (CampBox != null)
                     {
                         CampBox.gameObject.SetActive(true);
+                        CampBox.GetComponent<CampBoxScripts>().Init(x, y);
                     }
                     else {
                         var CampBoxPrefab = Instantiate(Resources.Load("Prefabs/Base/CampBox")) as GameObject;

@@ -79,24 +79,25 @@ public class Issue11Tests
     {
         using (GameSession g = new GameSession())
         {
-            // The boat has sailed to 45,45 (difficulty 2) and explores 46,45.
+            // The boat has sailed to 50,47 (difficulty 2) and explores 50,46.
             Player p = Prepare(g, "sea01");
-            p.PosX = p.PosY = 45;
-            SeaBattle(g, "sea01", Boat(g), "46,45");
+            p.PosX = 50;
+            p.PosY = 47;
+            SeaBattle(g, "sea01", Boat(g), "50,46");
             Transform enemy = GsAttack.Instance.EnemyBoat;
             g.WaitFor(() => BoxHp(enemy) < 10, 60, "a hit on the enemy box");
             Assert.Equal(9, BoxHp(enemy));
             g.WaitFor(() => g.Active("UICanvas/Win"), 120, "the Win panel");
             GsGameData d = Singleton<GsGameData>.Instance;
-            int easy = d.mapitemCfg["45_45"].easy;
+            int easy = d.mapitemCfg["50_47"].easy;
             Assert.Equal(2, easy);
             Assert.Equal(1, p.Integral);
             Assert.Equal(1, d.player.integral);
             Assert.Equal(20000 + GameServer.WinGold * easy, p.Gold);
             Assert.Equal(p.Gold, d.player.gold);
-            Assert.Contains("46,45", p.OpenTiles);
-            Assert.Contains("46,45", d.openMapList);
-            Assert.Contains(g.Log, l => l == "探索成功，开启新海域（46,45）");
+            Assert.Contains("50,46", p.OpenTiles);
+            Assert.Contains("50,46", d.openMapList);
+            Assert.Contains(g.Log, l => l == "探索成功，开启新海域（50,46）");
             g.WaitFor(() => g.Log.Contains("海域难度X" + easy + "额外获得金币：" + GameServer.WinGold * (easy - 1)), 5, "the difficulty bonus");
             g.WaitFor(() => EngineRuntime.FindPath("UICanvas/Win/gold").GetComponent<Text>().text == (GameServer.WinGold * easy).ToString(), 5, "the gold counted up");
             foreach (int code in GsAttack.Instance.attackTerms.Keys)

@@ -1,7 +1,8 @@
 // Stand-in for the game's server: the novice guide (updateguide). A player's done guide steps are the
 // comma list GuideIds ("1,2,"), which the login reply hands over as guideids; the explore rewards that
-// getgift records share that list. Reporting a step (guideid) records it and pays its gold bonus once;
-// breakguide 1 (the skip) records every step of conf_guide with no bonus.
+// getgift records share that list. Reporting a step (guideid) records it with the steps before it (the
+// client moves past some steps on its own) and pays its gold bonus once; breakguide 1 (the skip) records
+// every step of conf_guide with no bonus.
 using System.Collections.Generic;
 using LitJson;
 
@@ -33,10 +34,10 @@ namespace GameServerStub
                     }
                     if (!GuideDone(p.GuideIds, id))
                     {
-                        p.GuideIds += id + ",";
                         gold = GuideGold;
                         p.Gold += gold;
                     }
+                    p.GuideIds = GuideIdsTo(p.GuideIds, id);
                 }
                 JsonData data = new JsonData();
                 data["guideids"] = p.GuideIds;
@@ -53,11 +54,21 @@ namespace GameServerStub
         /// <summary>ids with every conf_guide step added.</summary>
         string AllGuideIds(string ids)
         {
+            return GuideIdsTo(ids, int.MaxValue);
+        }
+
+        /// <summary>ids with every conf_guide step up to last added.</summary>
+        string GuideIdsTo(string ids, int last)
+        {
+            if (ids.Length > 0 && !ids.EndsWith(","))
+            {
+                ids += ",";
+            }
             JsonData rows = Rows("conf_guide");
             for (int i = 0; i < rows.Count; i++)
             {
                 int id = (int)rows[i]["id"];
-                if (!GuideDone(ids, id))
+                if (id <= last && !GuideDone(ids, id))
                 {
                     ids += id + ",";
                 }

@@ -67,16 +67,17 @@ namespace GameServerStub
             }
             if (s.Day != Today())
             {
+                // A new day (not the first one seen) gives the day's draws again.
+                if (s.Day.Length > 0 && p.LotteryNum < LotteryPerDay)
+                {
+                    p.LotteryNum = LotteryPerDay;
+                }
                 s.Day = Today();
                 p.Tasks.Clear();
                 JsonData rows = Rows("conf_task");
                 for (int i = 0; i < rows.Count; i++)
                 {
                     p.Tasks.Add(new TaskState { TaskId = (int)rows[i]["taskid"], Day = s.Day });
-                }
-                if (p.LotteryNum < LotteryPerDay)
-                {
-                    p.LotteryNum = LotteryPerDay;
                 }
             }
             return s;

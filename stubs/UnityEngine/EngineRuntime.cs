@@ -391,6 +391,9 @@ namespace UnityEngine
             Time.s_delta = dt * Time.s_timeScale;
             Time.s_time += Time.s_delta;
             s_fixedAccum += Time.s_delta;
+            // As in Unity, Start comes before the first FixedUpdate and physics step (and, for objects made
+            // during those, before Update).
+            RunStarts();
             float fdt = Time.fixedDeltaTime;
             while (s_fixedAccum >= fdt - 1e-6 && fdt > 0)
             {
@@ -403,12 +406,7 @@ namespace UnityEngine
                 Time.s_inFixed = false;
                 ResumeCoroutines(2);
             }
-            foreach (MonoBehaviour mb in ActiveBehaviours())
-                if (!mb.m_started && mb.m_enableCalled && !mb.m_destroyed && mb.m_Enabled && mb.m_go.activeInHierarchy)
-                {
-                    mb.m_started = true;
-                    CallMessage(mb, "Start", null, true);
-                }
+            RunStarts();
             foreach (MonoBehaviour mb in ActiveBehaviours())
                 if (mb.m_started && !mb.m_destroyed && mb.m_Enabled && mb.m_go.activeInHierarchy) CallMessage(mb, "Update", null, false);
             RunInvokes();
@@ -421,6 +419,16 @@ namespace UnityEngine
             ResumeCoroutines(3);
             foreach (DestroyEntry d in s_destroys.ToArray())
                 if (Time.s_time >= d.due - 1e-6) { s_destroys.Remove(d); DestroyNow(d.obj); }
+        }
+
+        static void RunStarts()
+        {
+            foreach (MonoBehaviour mb in ActiveBehaviours())
+                if (!mb.m_started && mb.m_enableCalled && !mb.m_destroyed && mb.m_Enabled && mb.m_go.activeInHierarchy)
+                {
+                    mb.m_started = true;
+                    CallMessage(mb, "Start", null, true);
+                }
         }
 
         static float FrameDelta
