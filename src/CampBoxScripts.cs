@@ -18,7 +18,7 @@ public class CampBoxScripts : MonoBehaviour {
     {
         Hashtable table = new Hashtable();
         table.Clear();
-        table.Add("x", posx);
+        table.Add("x", posx.ToString());
         table.Add("y", posy.ToString());
         // The waiting indicator is started here, but this script never ends it.
         Singleton<GsGameNet>.Instance.GetGameData("getholdmapgift", table);

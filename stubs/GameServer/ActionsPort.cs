@@ -9,7 +9,7 @@ using LitJson;
 
 namespace GameServerStub
 {
-    /// <summary>One player's day at the port: the day it is for, the gift codes used, the welcome mail sent.</summary>
+    /// <summary>One player's port: the day its tasks are for and the gift codes used.</summary>
     public class PortState
     {
         public string Day = "";
