@@ -10,7 +10,9 @@ using Assets.Scripts.Game.Framework;
 /// own Canvas and GraphicRaycaster). A step with openbtn 1 opens that object as a button: clicking
 /// it does the step, which the panel reports (ToolCode.RQGuide); the other steps are reported by
 /// their screens (a purchase, a drag, a save, a sail). A step with a closepos is an explanation that
-/// its close button reports; one with a breakguide shows the skip button there.
+/// its close button reports; one with a breakguide shows the skip button there, which skips on the
+/// world map (GsWorldMap.Breakguide). A step that highlights an ef_guide marker shows the markers of
+/// the four tiles next to the start (50,50), which the updateguide reply hides again.
 /// </summary>
 public class GuideManager : Singleton<GuideManager>
 {
@@ -47,7 +49,7 @@ public class GuideManager : Singleton<GuideManager>
         {
             panel = form;
             panel.transform.Find("close").GetComponent<Button>().onClick.AddListener(Singleton<ToolCode>.Instance.RQGuide);
-            panel.transform.Find("breakguide").GetComponent<Button>().onClick.AddListener(Singleton<ToolCode>.Instance.OnBreakguide);
+            panel.transform.Find("breakguide").GetComponent<Button>().onClick.AddListener(OnClickBreakguide);
         }
         panel.transform.Find("text").GetComponent<Text>().text = cfg.describe;
         Place("Maidicon", cfg.Maidiconpos);
@@ -89,6 +91,10 @@ public class GuideManager : Singleton<GuideManager>
             return;
         }
         panel.SetActive(false);
+        if (highlightPath.EndsWith("ef_guide"))
+        {
+            ShowGuideMarks();
+        }
         target = GameObject.Find(highlightPath);
         if (target == null)
         {
@@ -107,6 +113,36 @@ public class GuideManager : Singleton<GuideManager>
             EventTriggerListener.Get(target).onClick += OnClickTarget;
         }
         panel.SetActive(true);
+    }
+
+    /// <summary>
+    /// The ef_guide markers on the four tiles next to the start, on those of them the world map
+    /// shows.
+    /// </summary>
+    public void ShowGuideMarks()
+    {
+        string[] tiles = { "50,51", "50,49", "49,50", "51,50" };
+        foreach (string tile in tiles)
+        {
+            GameObject go = GameObject.Find(tile);
+            if (go != null && go.GetComponent<IPoolObject>() != null)
+            {
+                go.GetComponent<IPoolObject>().ShowEffects();
+            }
+        }
+    }
+
+    /// <summary>
+    /// The skip is the world map's (its private Breakguide, reached as Unity reaches it, by
+    /// message); elsewhere the button does nothing.
+    /// </summary>
+    private void OnClickBreakguide()
+    {
+        GsWorldMap map = FindObjectOfType<GsWorldMap>();
+        if (map != null)
+        {
+            map.SendMessage("Breakguide");
+        }
     }
 
     private void OnClickTarget(GameObject go)

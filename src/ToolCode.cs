@@ -13,22 +13,16 @@ public class ToolCode : Singleton<ToolCode>
 
     /// <summary>
     /// Shows the guide step GsGameData.nStep: the GuidePanel pointed at the object its conf_guide row
-    /// highlights. The steps that sail to a tile marked with ef_guide (their highlight is such a
-    /// marker) first mark the four tiles next to the start, which the updateguide reply hides again.
+    /// highlights.
     /// </summary>
     public void StartGuide()
     {
         GsGameData data = Singleton<GsGameData>.Instance;
         zGuideCfg cfg;
-        if (data.IsNoviceGuide || !data.guideCfgMap.TryGetValue(data.nStep, out cfg))
+        if (!data.IsNoviceGuide && data.guideCfgMap.TryGetValue(data.nStep, out cfg))
         {
-            return;
+            Singleton<GuideManager>.Instance.StartGuide(cfg.highlightpath, data.nStep);
         }
-        if (cfg.highlightpath.EndsWith("ef_guide"))
-        {
-            ShowGuideMarks();
-        }
-        Singleton<GuideManager>.Instance.StartGuide(cfg.highlightpath, data.nStep);
     }
 
     /// <summary>
@@ -49,9 +43,8 @@ public class ToolCode : Singleton<ToolCode>
     }
 
     /// <summary>
-    /// Skips the rest of the guide (the world map's skip and the skip button of a step with a
-    /// breakguide): the server records every step, and its reply closes the guide and hides the
-    /// ef_guide markers, so they are shown first.
+    /// Skips the rest of the guide (GsWorldMap.Breakguide): the server records every step, and its
+    /// reply closes the guide and hides the world map's ef_guide markers, so they are shown first.
     /// </summary>
     public void OnBreakguide()
     {
@@ -61,28 +54,11 @@ public class ToolCode : Singleton<ToolCode>
             return;
         }
         data.Isbreakguide = true;
-        ShowGuideMarks();
+        Singleton<GuideManager>.Instance.ShowGuideMarks();
         Hashtable table = new Hashtable();
         table.Add("breakguide", "1");
         Singleton<UIManager>.Instance.StartWaiting(0);
         Singleton<GsGameNet>.Instance.GetGameData("updateguide", table);
-    }
-
-    /// <summary>
-    /// The ef_guide markers on the four tiles next to the start (50,50), on those of the tiles the
-    /// world map shows.
-    /// </summary>
-    private void ShowGuideMarks()
-    {
-        string[] tiles = { "50,51", "50,49", "49,50", "51,50" };
-        foreach (string tile in tiles)
-        {
-            GameObject go = GameObject.Find(tile);
-            if (go != null && go.GetComponent<IPoolObject>() != null)
-            {
-                go.GetComponent<IPoolObject>().ShowEffects();
-            }
-        }
     }
 
     /// <summary>

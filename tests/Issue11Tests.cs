@@ -72,8 +72,9 @@ public class Issue11Tests
         }
     }
 
-    // J50 with the rule it rests on: each hit on the box takes 1; the enemy box at 0 wins, and saveresult
-    // brings score, gold with the tile's difficulty, moods and the opened tile; the Win panel closes to the map.
+    // J50 against a private ship, with the rule it rests on: each hit on the box takes 1; the enemy box at 0
+    // wins, and saveresult brings gold with the sea's difficulty counted up, moods and the explored tile
+    // opened; the Win panel closes to the map.
     [Fact]
     public void SeaBattleWonOnTheBoxReportsTheResult()
     {
@@ -91,8 +92,8 @@ public class Issue11Tests
             GsGameData d = Singleton<GsGameData>.Instance;
             int easy = d.mapitemCfg["50_47"].easy;
             Assert.Equal(2, easy);
-            Assert.Equal(1, p.Integral);
-            Assert.Equal(1, d.player.integral);
+            Assert.Equal(0, p.Integral);
+            Assert.False(g.Active("UICanvas/Win/lawful"));
             Assert.Equal(20000 + GameServer.WinGold * easy, p.Gold);
             Assert.Equal(p.Gold, d.player.gold);
             Assert.Contains("50,46", p.OpenTiles);
@@ -181,21 +182,36 @@ public class Issue11Tests
         }
     }
 
-    // J54: a share button of the Win panel sends toshare, shares through ShareSDK, and the first success
-    // only is rewarded by shared with 5 diamonds.
+    // J50 from SearchPanel, and J54: another player's boat (a defence without soldiers) is beaten: the score
+    // moves towards the pirates (荣誉-1) and the beaten player gets a log entry; a share button of the Win panel
+    // sends toshare, shares through ShareSDK, and only the first success brings 5 diamonds through shared.
     [Fact]
-    public void SharingAVictoryGivesFiveDiamondsOnce()
+    public void VictoryOverAPlayerIsSharedForFiveDiamondsOnce()
     {
         using (GameSession g = new GameSession())
         {
-            SeaBattle(g, "sea04", Boat(g));
+            g.Server.NewPlayersGuideDone = true;
+            Player e = Prepare(g, "victim", null, Boat(g));
+            e.Nickname = "victim";
+            g.EnterPort("raider");
+            g.Click("UICanvas/btn_WorldMap");
+            g.WaitScene("GsWorldMap");
+            g.Click("UICanvas/WorldMap/Map/MapItemList/50,50");
+            g.WaitFor(() => g.Active("UICanvas/SearchPanel/btn_search"), 10, "SearchPanel");
+            g.Click("UICanvas/SearchPanel/btn_search");
+            g.WaitFor(() => g.Active("UICanvas/SearchPanel/btn_attack"), 10, "the enemy found");
+            g.Click("UICanvas/SearchPanel/btn_attack");
+            g.WaitScene("GsAttack");
             g.WaitFor(() => g.Active("UICanvas/Win"), 120, "the Win panel");
+            Player p = g.Server.FindPlayer("raider");
+            Assert.Equal("荣誉-1", EngineRuntime.FindPath("UICanvas/Win/lawful/count").GetComponent<Text>().text);
+            Assert.Equal(-1, p.Integral);
+            Assert.Equal(p.Uid, e.Logs.Single().AttUid);
             int shares = ShareSDK.shares.Count;
             g.Click("UICanvas/Win/share/QQ");
             g.WaitFor(() => g.Log.Contains("获得钻石X5"), 10, "the share reward");
             Assert.Equal(PlatformType.QQ, ShareSDK.shares.Last().platform);
             Assert.Equal("爆蛋军团", ShareSDK.shares.Last().content.title);
-            Player p = g.Server.FindPlayer("sea04");
             Assert.Equal(205, p.Diamond);
             Assert.Equal(205, Singleton<GsGameData>.Instance.player.diamond);
             g.Click("UICanvas/Win/share/WeChat");

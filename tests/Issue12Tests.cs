@@ -46,6 +46,10 @@ public class Issue12Tests
             s += "nStep=" + d.nStep + " click=" + d.IsClickArm + "\n";
             Assert.Null(EngineRuntime.Press("Boat/10006_1_2"));
             g.Run(0.05f);
+            EngineRuntime.Release();
+            g.Run(0.2f);
+            Assert.Null(EngineRuntime.Press("Boat/10006_1_2"));
+            g.Run(0.05f);
             s += "mouse=" + Input.GetMouseButton(0) + " pos=" + Input.mousePosition + "\n";
             var ca = GameObject.Find("Boat/10006_1_2").GetComponent<clickAugel>();
             s += "ca=" + (ca != null) + " en=" + (ca != null && ca.enabled) + " isClick=" + typeof(clickAugel).GetField("isClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ca) + "\n";

@@ -46,9 +46,13 @@ namespace GameServerStub
                 bool onMap = xy.Length == 2 && int.TryParse(xy[0], out x) && int.TryParse(xy[1], out y);
                 if (win)
                 {
-                    int camp = p.Integral >= 0 ? 1 : 0;
-                    p.Integral += camp == 1 ? 1 : -1;
-                    campWins[camp]++;
+                    campWins[p.Integral >= 0 ? 1 : 0]++;
+                    // Beating another player's boat is a pirate's deed: the score moves 1 towards the
+                    // pirates (the Win panel's 荣誉-1 for the navy, 荣誉+1 for a pirate). A private ship only pays.
+                    if (attackuid != 0)
+                    {
+                        p.Integral--;
+                    }
                     // The difficulty of the sea the boat is on (the Win panel names it too).
                     int easy = Easy(p.PosX, p.PosY);
                     p.Gold += WinGold * easy;

@@ -107,11 +107,11 @@ namespace UnityEngine
         {
             GameObject h = Handler<T>(go);
             if (h is null) return null;
-            foreach (Component c in h.m_components.ToArray())
-                if (c is T x && !c.m_destroyed && (!(c is Behaviour b) || b.isActiveAndEnabled))
-                {
-                    try { f(x); } catch (Exception e) { Debug.LogException(e); }
-                }
+            // As Unity's ExecuteEvents: the handlers active when the event starts all get it, even if one deactivates the object.
+            foreach (Component c in h.m_components.FindAll(c => c is T && !c.m_destroyed && (!(c is Behaviour b) || b.isActiveAndEnabled)))
+            {
+                try { f((T)(object)c); } catch (Exception e) { Debug.LogException(e); }
+            }
             return h;
         }
         static void MouseMessage(GameObject go, string message)

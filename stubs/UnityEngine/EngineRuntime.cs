@@ -1,6 +1,6 @@
 // Part of the engine stand-in for Unity (UnityEngine): the player loop. This static class is the host's
 // API (the host program and the tests drive the engine through it; the game never calls it):
-//   Frame()                 runs one frame now (fixed steps + physics, Start, Update, invokes, coroutines,
+//   Frame()                 runs one frame now (Start, fixed steps + physics, Start, Update, invokes, coroutines,
 //                           engine components, OnUpdate hooks, LateUpdate, end-of-frame, destroys).
 //   Step(n) / RunFor(secs) / RunUntil(cond, maxSecs)   run frames unpaced (Time still advances by the
 //                           nominal frame delta 1/Application.targetFrameRate, scaled by Time.timeScale);

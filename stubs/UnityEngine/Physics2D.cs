@@ -1,7 +1,8 @@
 // Part of the engine stand-in for Unity (UnityEngine): plain 2D physics. Axis-aligned boxes and circles
 // (scaled by lossyScale), bodies moved by velocity and gravity each fixed step, a dynamic body pushed out
-// of a solid collider it sinks into, and the trigger / collision messages (sent, as Unity does, to every
-// MonoBehaviour of both objects, enabled or not; at least one of a pair needs a Rigidbody2D).
+// of a solid collider it sinks into (two dynamic bodies share the push by mass), and the trigger /
+// collision messages (sent, as Unity does, to every MonoBehaviour of both objects, enabled or not; at
+// least one of a pair needs a Rigidbody2D).
 using System;
 using System.Collections.Generic;
 
