@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,12 +40,8 @@ public class GsMainPage : MonoBehaviour
         setFlag();
         goRegisterPoint.SetActive(Singleton<GsGameData>.Instance.cansign == 1);
         OpenBtn();
-        // The guide starts here when its step points at the port.
-        Assets.Scripts.Game.Framework.zGuideCfg cfg;
-        if (!Singleton<GsGameData>.Instance.IsNoviceGuide && Singleton<GsGameData>.Instance.guideCfgMap.TryGetValue(Singleton<GsGameData>.Instance.nStep, out cfg) && GameObject.Find(cfg.highlightpath) != null)
-        {
-            Singleton<ToolCode>.Instance.StartGuide();
-        }
+        // The guide resumes here, at the port or, waiting for its object, on the screen of its step.
+        Singleton<ToolCode>.Instance.StartGuide();
     }
 
     void OnDestroy()
@@ -54,6 +51,8 @@ public class GsMainPage : MonoBehaviour
         Messenger.RemoveListener("flagChange", setFlag);
         Messenger.RemoveListener("RegisterRedPoint", HideRegisterPoint);
         Messenger.RemoveListener("flagBtn", OpenBtn);
+        // As the other scenes do: the next screen starts its guide step.
+        Singleton<GsGameData>.Instance.IsGuide = true;
     }
 
     private void setGold()
@@ -77,16 +76,21 @@ public class GsMainPage : MonoBehaviour
 
     /// <summary>
     /// The novice guide opens the port's buttons step by step ("flagBtn" after a step): a button of
-    /// the port or its panels that a step opens (openbtn 1) shows from that step on.
+    /// the port or its panels that a step opens (openbtn 1) shows from the first such step on.
     /// </summary>
     private void OpenBtn()
     {
+        List<Transform> opened = new List<Transform>();
         foreach (Assets.Scripts.Game.Framework.zGuideCfg cfg in Singleton<GsGameData>.Instance.guideCfgMap.Values)
         {
             Transform btn = cfg.openbtn == 1 && cfg.highlightpath.StartsWith("UICanvas/") ? UICanvas.Find(cfg.highlightpath.Substring("UICanvas/".Length)) : null;
             if (btn != null)
             {
-                btn.gameObject.SetActive(Singleton<GsGameData>.Instance.IsNoviceGuide || cfg.id <= Singleton<GsGameData>.Instance.nStep);
+                if (Singleton<GsGameData>.Instance.IsNoviceGuide || cfg.id <= Singleton<GsGameData>.Instance.nStep)
+                {
+                    opened.Add(btn);
+                }
+                btn.gameObject.SetActive(opened.Contains(btn));
             }
         }
     }
