@@ -48,7 +48,7 @@ public class GuideManager : Singleton<GuideManager>
         if (form != panel)
         {
             panel = form;
-            panel.transform.Find("close").GetComponent<Button>().onClick.AddListener(Singleton<ToolCode>.Instance.RQGuide);
+            panel.transform.Find("close").GetComponent<Button>().onClick.AddListener(() => OnClickTarget(null));
             panel.transform.Find("breakguide").GetComponent<Button>().onClick.AddListener(OnClickBreakguide);
         }
         panel.transform.Find("text").GetComponent<Text>().text = cfg.describe;
@@ -145,6 +145,10 @@ public class GuideManager : Singleton<GuideManager>
         }
     }
 
+    /// <summary>
+    /// The step shown is done (its object or its close button clicked): reported while it is the
+    /// current step.
+    /// </summary>
     private void OnClickTarget(GameObject go)
     {
         GsGameData data = Singleton<GsGameData>.Instance;
