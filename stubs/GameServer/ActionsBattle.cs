@@ -47,6 +47,11 @@ namespace GameServerStub
                 if (win)
                 {
                     campWins[p.Integral >= 0 ? 1 : 0]++;
+                    // The winner's camp holds the tile of the battle (posinfo, moveto and openmaplist report it).
+                    if (onMap)
+                    {
+                        Camps[tile] = new[] { p.Integral >= 0 ? 1 : 0, (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+                    }
                     // Beating another player's boat is a pirate's deed: the score moves 1 towards the
                     // pirates (the Win panel's 荣誉-1 for the navy, 荣誉+1 for a pirate). A private ship only pays.
                     if (attackuid != 0)
