@@ -228,7 +228,8 @@ public class Issue10Tests
             Player p = g.Server.FindPlayer("chest8");
             GsGameData d = Singleton<GsGameData>.Instance;
             Sail(g, "52,50");
-            g.WaitFor(() => g.Active("UICanvas/MessageBox"), 20);
+            // The box comes with moveto in flight; a claim sent before the server has the move is refused.
+            g.WaitFor(() => g.Active("UICanvas/MessageBox") && p.PosX == 52, 20);
             g.Click("UICanvas/MessageBox/btn_ok");
             g.WaitFor(() => g.Logged("金币X1000钻石X5"), 10);
             Assert.Contains("52,50,1", d.BoxGiftList);
@@ -238,7 +239,7 @@ public class Issue10Tests
             Singleton<GsGameNet>.Instance.GetGameData("getholdmapgift", again);
             g.WaitFor(() => g.Logged("宝箱已经被领取了"), 10);
             Teleport(g, "49", "49");
-            g.WaitFor(() => Text(MyPos) == "49,49", 10);
+            g.WaitFor(() => Text(MyPos) == "49,49" && p.PosX == 49, 10);
             g.Click(Tiles + "49,49/CampBox");
             g.WaitFor(() => p.Gold == 22000 && d.player.gold == 22000, 10);
             Assert.Contains("49,49,1", g.Server.PlayerChests(p));
