@@ -1,7 +1,8 @@
-// The engine host's part: sets up the platform, the data folder and the game's first server address,
+// The engine host's part: sets up the platform, the data folder, the game's first server address and
+// the channel account that the sign-in stand-in signs in (Android),
 // loads the first scene and runs the player loop with commands from standard input (see
 // stubs/UnityEngine/EngineHost.cs for the commands).
-// dotnet run --project host -- --server URL [--platform NAME] [--data DIR] [--scene NAME] [--version V]
+// dotnet run --project host -- --server URL [--platform NAME] [--data DIR] [--scene NAME] [--version V] [--channel-user NAME]
 using System;
 using System.IO;
 using UnityEngine;
@@ -10,7 +11,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string server = null, scene = "GsCommon";
+        string server = null, scene = "GsCommon", channelUser = "player";
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             string v = args[i + 1];
@@ -21,16 +22,18 @@ public static class Program
                 case "--data": Application.persistentDataPath = Path.GetFullPath(v); break;
                 case "--scene": scene = v; break;
                 case "--version": Application.version = v; break;
+                case "--channel-user": channelUser = v; break;
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
         }
         if (server == null)
         {
-            Console.Error.WriteLine("usage: host --server URL [--platform NAME] [--data DIR] [--scene NAME] [--version V]");
+            Console.Error.WriteLine("usage: host --server URL [--platform NAME] [--data DIR] [--scene NAME] [--version V] [--channel-user NAME]");
             return 2;
         }
         Directory.CreateDirectory(Application.persistentDataPath);
         Singleton<GsGameData>.Instance.postUrl = server;
+        PlatformSDK.user = channelUser;
         EngineRuntime.LoadFirstScene(scene);
         EngineRuntime.RunHost(Console.In);
         return 0;

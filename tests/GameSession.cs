@@ -35,6 +35,7 @@ public sealed class GameSession : IDisposable
         Application.platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform);
         Application.persistentDataPath = DataDir;
         Singleton<GsGameData>.Instance.postUrl = Server.Url;
+        PlatformSDK.user = "player";
     }
 
     void OnLog(string line, LogType type) { lock (Log) Log.Add(line); }

@@ -175,7 +175,7 @@ public class Issue10Tests
         using (var g = Map("tele6", (s, p) => p.EventNum = 0))
         {
             GsGameData d = Singleton<GsGameData>.Instance;
-            string[][] refused = { new[] { "", "", "坐标不能为空！" }, new[] { "50", "50", "该坐标就在当前位置！" }, new[] { "101", "50", "该坐标不存在！" }, new[] { "60", "60", "该坐标还未开放！" } };
+            string[][] refused = { new[] { "abc", "50", "坐标不能为空！" }, new[] { "", "", "坐标不能为空！" }, new[] { "50", "50", "该坐标就在当前位置！" }, new[] { "101", "50", "该坐标不存在！" }, new[] { "60", "60", "该坐标还未开放！" } };
             foreach (string[] r in refused)
             {
                 Teleport(g, r[0], r[1]);

@@ -74,22 +74,37 @@ public class Issue4Tests
         }
     }
 
-    // Job 1, Android: the channel SDK is started and the login buttons hide; register and logout reach the
-    // engine stand-in.
+    // Job 1, Android: the channel sign-in answers with its user and token; the log-out button signs out and
+    // shows the login buttons again; after a second sign-in "进入游戏" logs in with them to the port. Register
+    // reaches the activity.
     [Fact]
-    public void AndroidLoginStartsTheChannelSdk()
+    public void AndroidLoginSignsInThroughTheChannel()
     {
         using (var g = new GameSession("Android"))
         {
+            Player p = g.Server.AddAccount("chan", null);
+            p.Nickname = "Chan";
+            PlatformSDK.user = "chan";
             g.Load();
             g.WaitScene("GsLogin");
             g.Click("UICanvas/android/BeforeLogin/btn_register");
-            g.Click("UICanvas/android/btn_logout");
-            g.Click("UICanvas/android/BeforeLogin/btn_login");
-            Assert.Contains("PlatformSDK.Init()", PlatformSDK.calls);
-            Assert.False(g.Active("UICanvas/android/BeforeLogin"));
             Assert.True(g.Logged("currentActivity.startRegisterActivity()"));
-            Assert.True(g.Logged("currentActivity.startLogout()"));
+            int calls = PlatformSDK.calls.Count;
+            g.Click("UICanvas/android/BeforeLogin/btn_login");
+            g.WaitFor(() => g.Active("UICanvas/android/AfterLogin"), 5, "the channel's sign-in");
+            Assert.False(g.Active("UICanvas/android/BeforeLogin"));
+            g.Click("UICanvas/android/btn_logout");
+            g.WaitFor(() => g.Active("UICanvas/android/BeforeLogin"), 5, "the channel's log-out");
+            Assert.False(g.Active("UICanvas/android/AfterLogin"));
+            Assert.Equal(new[] { "PlatformSDK.Init()", "PlatformSDK.Logout()" }, PlatformSDK.calls.GetRange(calls, 2));
+            g.Click("UICanvas/android/BeforeLogin/btn_login");
+            g.WaitFor(() => g.Active("UICanvas/android/AfterLogin"), 5, "the second sign-in");
+            g.Click("UICanvas/android/AfterLogin/btn_enter");
+            g.WaitScene("GsMain");
+            GsGameData d = Singleton<GsGameData>.Instance;
+            Assert.Equal(p.Uid.ToString(), d.player.uid);
+            Assert.NotEqual("", PlatformSDK.token);
+            Assert.Equal(PlatformSDK.token, d.useraccount.secretUserName);
         }
     }
 

@@ -624,7 +624,7 @@ namespace UnityEngine
         }
     }
 
-    // ---------------- Android bridge (logs each call) ----------------
+    // ---------------- Android bridge (logs each call; runs the Java methods a stand-in added) ----------------
     public class AndroidJavaObject : IDisposable
     {
         protected string m_class;
@@ -635,7 +635,15 @@ namespace UnityEngine
         }
         internal AndroidJavaObject(string className, bool quiet) { m_class = className; }
         internal static string Args(object[] args) { return args == null ? "" : string.Join(", ", args); }
-        public void Call(string methodName, params object[] args) { Debug.Log("AndroidJavaObject: " + m_class + "." + methodName + "(" + Args(args) + ")"); }
+        /// <summary>The player's Java side: "class.method" to what it does (the channel SDK's stand-in adds
+        /// the activity's methods, e.g. "com.unity3d.player.UnityPlayer.currentActivity.startLogout").</summary>
+        public static readonly Dictionary<string, Action<object[]>> java = new Dictionary<string, Action<object[]>>();
+        public void Call(string methodName, params object[] args)
+        {
+            Debug.Log("AndroidJavaObject: " + m_class + "." + methodName + "(" + Args(args) + ")");
+            Action<object[]> method;
+            if (java.TryGetValue(m_class + "." + methodName, out method)) method(args);
+        }
         public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Make<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { Debug.Log("AndroidJavaClass: " + m_class + "." + methodName + "(" + Args(args) + ")"); }
         public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return Make<T>(methodName); }

@@ -435,6 +435,13 @@ namespace UnityEngine.UI
         internal void TypeText(string value)
         {
             isFocused = true;
+            if (m_ContentType == ContentType.IntegerNumber)
+            {
+                // An integer field takes only digits and a leading minus sign.
+                string kept = "";
+                foreach (char c in value) if (c >= '0' && c <= '9' || c == '-' && kept.Length == 0) kept += c;
+                value = kept;
+            }
             SetText(value, true);
             isFocused = false;
             m_OnEndEdit.Invoke(m_Text);
