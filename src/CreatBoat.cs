@@ -211,6 +211,7 @@ public class CreatBoat : Singleton<CreatBoat>
         if (type == 5) { return; }
         if (itemObjList.Count > 0)
         {
+            content.DetachChildren();
             ClearList(itemObjList);
         }
         currentType = type;

@@ -95,6 +95,8 @@ public class Issue12Tests
             Step(g, 10);
             g.Click("UICanvas/ArmInfoPanel/arminfo/btn_up");
             g.Click(Ok);
+            // The second archer advances, using up the first, whose row led the list.
+            g.WaitFor(() => g.Logged("进阶成功！"), 10, "the advance");
             Step(g, 11);
             g.Click("UICanvas/ArmInfoPanel/arminfo/btn_close");
             Step(g, 12);

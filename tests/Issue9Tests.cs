@@ -108,7 +108,9 @@ public class Issue9Tests
             Assert.Equal(new[] { "10001_1_3", "10003_1_5" }, Items());
             Drag(g, "10001_1_3", 800, 400);
             Assert.InRange(Arm("10001_1_3").position.y, -0.5f, -0.4f);
-            Assert.False(g.Active(List + "10001_1_3/info"));
+            Assert.Equal(new[] { "10003_1_5" }, Items());
+            Assert.True(EngineRuntime.FindPath("BottomCanvas/list").GetComponent<ScrollRect>().enabled);
+            Assert.Equal("Default", Arm("10001_1_3").GetChild(0).GetComponent<SpriteRenderer>().sortingLayerName);
             Assert.Equal("船员 3/20", Text("BottomCanvas/limitnum"));
             g.Run(3);
             Assert.InRange(Arm("10001_1_3").position.y, -0.5f, -0.4f);

@@ -268,6 +268,7 @@ namespace UnityEngine
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
+        public void DetachChildren() { while (m_children.Count > 0) m_children[0].SetParent(null); }
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
