@@ -246,20 +246,25 @@ public class Issue10Tests
         }
     }
 
-    // Job 8: the camp reward is refused to a losing camp and given once to the winning one.
+    // Job 8: the camp reward is refused to a losing camp and given once to the winning one. The camp holding
+    // more tiles (the map's camp counts) wins: -1 the pirates, 1 the navy (score >= 0, as this player).
     [Fact]
     public void CampRewardOnlyForTheWinningCamp()
     {
-        using (var g = Map("camp9", (s, p) => p.CampWin = -1))
+        using (var g = Map("camp9", (s, p) => s.Camps["50,46"] = new[] { 0, 0 }))
         {
             Player p = g.Server.FindPlayer("camp9");
             GsGameData d = Singleton<GsGameData>.Instance;
+            Assert.Equal(-1, d.IsCampWin);
+            Assert.Equal("0", Text("UICanvas/campPanel/NavalCampCount"));
+            Assert.Equal("1", Text("UICanvas/campPanel/PirateCampCount"));
+            Assert.False(g.Active("UICanvas/campPanel/Btn_CampReward/effect"));
             g.Click("UICanvas/campPanel/Btn_CampReward");
             Assert.Equal("10000", Text("UICanvas/CampExplain/GoldCount"));
             g.Click("UICanvas/CampExplain/btn_Reward");
             Assert.True(g.Logged("阵营胜利才可领取!"));
             g.Click("UICanvas/CampExplain/btn_close");
-            p.CampWin = 1;
+            g.Server.Camps["50,50"] = g.Server.Camps["49,49"] = new[] { 1, 0 };
             d.IsCampWin = 1;
             g.Click("UICanvas/campPanel/Btn_CampReward");
             g.Click("UICanvas/CampExplain/btn_Reward");

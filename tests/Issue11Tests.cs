@@ -93,6 +93,8 @@ public class Issue11Tests
             int easy = d.mapitemCfg["50_47"].easy;
             Assert.Equal(2, easy);
             Assert.Equal(0, p.Integral);
+            // The navy (score >= 0) holds the won tile and leads the camp war.
+            Assert.Equal(1, d.IsCampWin);
             Assert.False(g.Active("UICanvas/Win/lawful"));
             Assert.Equal(20000 + GameServer.WinGold * easy, p.Gold);
             Assert.Equal(p.Gold, d.player.gold);
@@ -108,6 +110,7 @@ public class Issue11Tests
             }
             g.Click("UICanvas/Win/close");
             g.WaitScene("GsWorldMap");
+            g.WaitFor(() => g.Active("UICanvas/campPanel/Btn_CampReward/effect"), 5, "the camp reward's chest effect");
         }
     }
 

@@ -97,7 +97,8 @@ namespace GameServerStub
                 data["list"] = f.Terms;
                 return data;
             });
-            // "x,y,1", plus ",camp,time" for an occupied tile.
+            // "x,y,1", plus ",camp,time" for an occupied tile. Every occupied tile is listed, as "x,y,0,camp,time"
+            // where this player has not opened it, so the map's camp counts cover the whole sea.
             On("openmaplist", Kind.Player, (form, p) =>
             {
                 JsonData list = Arr();
@@ -105,6 +106,10 @@ namespace GameServerStub
                 {
                     int[] camp;
                     list.Add(Camps.TryGetValue(tile, out camp) ? tile + ",1," + camp[0] + "," + camp[1] : tile + ",1");
+                }
+                foreach (KeyValuePair<string, int[]> held in Camps)
+                {
+                    if (!p.OpenTiles.Contains(held.Key)) list.Add(held.Key + ",0," + held.Value[0] + "," + held.Value[1]);
                 }
                 return list;
             });
@@ -151,7 +156,7 @@ namespace GameServerStub
             d["hzhjnum"] = p.HzhjNum;
             d["guideids"] = p.GuideIds;
             d["lasttime"] = p.LastTime;
-            d["warState"] = p.PvpDone + "/" + p.PvpTotal + "," + p.CampWin;
+            d["warState"] = p.PvpDone + "/" + p.PvpTotal + "," + CampWin;
             d["holdmapstate"] = p.HoldMapState;
             d["giftsmaps"] = GiftsMaps(p);
             d["mzlist"] = GirlList(p);

@@ -13,8 +13,17 @@ namespace GameServerStub
         public const int WinGold = 500;
         /// <summary>Uids that took the share reward.</summary>
         readonly HashSet<int> shareTaken = new HashSet<int>();
-        /// <summary>Battles won by each camp (0 pirates, 1 navy); the camp war state follows the lead.</summary>
-        readonly int[] campWins = new int[2];
+        /// <summary>The camp war of warState, decided by the tiles each camp holds (the map's camp counts): 1 when
+        /// the navy (score >= 0, faceType 1) leads, -1 when the pirates (score < 0) do, 0 on a draw.</summary>
+        public int CampWin
+        {
+            get
+            {
+                int lead = 0;
+                foreach (int[] camp in Camps.Values) lead += camp[0] == 1 ? 1 : -1;
+                return Math.Sign(lead);
+            }
+        }
 
         void RegisterBattle()
         {
@@ -46,7 +55,6 @@ namespace GameServerStub
                 bool onMap = xy.Length == 2 && int.TryParse(xy[0], out x) && int.TryParse(xy[1], out y);
                 if (win)
                 {
-                    campWins[p.Integral >= 0 ? 1 : 0]++;
                     // The winner's camp holds the tile of the battle (posinfo, moveto and openmaplist report it).
                     if (onMap)
                     {
@@ -91,9 +99,8 @@ namespace GameServerStub
                 {
                     revenge.IsReattack = 1;
                 }
-                p.CampWin = campWins[0] > campWins[1] ? 1 : campWins[0] < campWins[1] ? -1 : 0;
                 data["integral"] = p.Integral;
-                data["warState"] = p.PvpDone + "/" + p.PvpTotal + "," + p.CampWin;
+                data["warState"] = p.PvpDone + "/" + p.PvpTotal + "," + CampWin;
                 data["pos"] = pos;
                 return data;
             });

@@ -149,7 +149,7 @@ namespace GameServerStub
                 data["gifts"] = Arr();
                 if (x == -1 && y == -1)
                 {
-                    if (!(p.CampWin == 1 && p.Integral >= 0) && !(p.CampWin == -1 && p.Integral < 0))
+                    if (CampWin != (p.Integral >= 0 ? 1 : -1))
                     {
                         throw new GameError("阵营胜利才可领取!");
                     }

@@ -49,7 +49,7 @@ namespace GameServerStub
         public string UserName, Password, Auth = "", Nickname = "", Face = "";
         public int Integral, Gold, Diamond, PosX, PosY;
         public int ToGoldNum, ToGoldTotal, ArmsNum, ScNum, HzhjNum, EventNum, LotteryNum;
-        public int LastTime, HoldTime, HoldMapState, PvpDone, PvpTotal, CampWin, SignNum;
+        public int LastTime, HoldTime, HoldMapState, PvpDone, PvpTotal, SignNum;
         public string GuideIds = "", ShareType = "", PayIds = "", LastSignDay = "";
         public Dictionary<int, Soldier> Soldiers = new Dictionary<int, Soldier>();
         public List<int> Boats = new List<int>();
