@@ -9,13 +9,15 @@ public class PathFinding
 {
     private const int MapSize = 101;
 
+    private static readonly int[][] Steps = { new[] { -1, 0 }, new[] { 0, -1 }, new[] { 0, 1 }, new[] { 1, 0 } };
+
     private HashSet<string> opened;
 
     /// <summary>
     /// Returns the end node, whose ParentPoint chain leads back to start, or null when no route
-    /// exists. Steps go to the four neighbours; diagonal also allows the four diagonal steps, where
-    /// both tiles beside the corner are sailable. endOpened false lets the last step enter the end
-    /// tile although it is not opened yet (a route planned to a tile to explore).
+    /// exists. Steps go to the four neighbours (every caller passes diagonal false). endOpened false
+    /// lets the last step enter the end tile although it is not opened yet (a route planned to a tile
+    /// to explore).
     /// </summary>
     public MapPoint FindPath(MapPoint start, MapPoint end, bool diagonal, bool endOpened)
     {
@@ -39,34 +41,23 @@ public class PathFinding
             {
                 return p;
             }
-            for (int dx = -1; dx <= 1; dx++)
+            foreach (int[] step in Steps)
             {
-                for (int dy = -1; dy <= 1; dy++)
+                int x = p.X + step[0];
+                int y = p.Y + step[1];
+                if (x < minX || x > maxX || y < minY || y > maxY || visited.ContainsKey(Key(x, y)))
                 {
-                    if ((dx == 0 && dy == 0) || (dx != 0 && dy != 0 && !diagonal))
-                    {
-                        continue;
-                    }
-                    int x = p.X + dx;
-                    int y = p.Y + dy;
-                    if (x < minX || x > maxX || y < minY || y > maxY || visited.ContainsKey(Key(x, y)))
-                    {
-                        continue;
-                    }
-                    bool isEnd = x == end.X && y == end.Y;
-                    if (!IsOpened(x, y) && !(isEnd && !endOpened))
-                    {
-                        continue;
-                    }
-                    if (dx != 0 && dy != 0 && (!IsOpened(p.X + dx, p.Y) || !IsOpened(p.X, p.Y + dy)))
-                    {
-                        continue;
-                    }
-                    MapPoint next = new MapPoint(x, y);
-                    next.ParentPoint = p;
-                    visited.Add(Key(x, y), next);
-                    queue.Enqueue(next);
+                    continue;
                 }
+                bool isEnd = x == end.X && y == end.Y;
+                if (!IsOpened(x, y) && !(isEnd && !endOpened))
+                {
+                    continue;
+                }
+                MapPoint next = new MapPoint(x, y);
+                next.ParentPoint = p;
+                visited.Add(Key(x, y), next);
+                queue.Enqueue(next);
             }
         }
         return null;

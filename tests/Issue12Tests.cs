@@ -50,7 +50,8 @@ public class Issue12Tests
     }
 
     // A new player is led from the port through the shop, the ship builder, home, the world map and a
-    // battle; each step done is recorded with its gold; logging in again resumes; the last step ends it.
+    // battle; each step done is recorded with its gold; logging in again resumes at the first step not done
+    // (an explore reward in the done ids aside); the last step ends it and nStep goes one past it.
     [Fact]
     public void NewPlayerIsLedThroughTheGuide()
     {
@@ -81,8 +82,9 @@ public class Issue12Tests
             Step(g, 8);
         }
         server.Start(0);
-        // Someone for the search of step 28 to find.
+        // Someone for the search of step 28 to find; a claimed explore reward shares the done ids.
         server.AddAccount("enemy12", null).Nickname = "enemy12";
+        server.FindPlayer("guide12").GuideIds += "101,";
         using (GameSession g = new GameSession(server: server, guide: true))
         {
             g.EnterPort("guide12");
@@ -177,7 +179,7 @@ public class Issue12Tests
             Assert.False(g.Active(Panel));
             Assert.False(g.Active("50,51/ef_guide"));
             Assert.Equal(44, Data.nStep);
-            Assert.Equal(Ids(43), server.FindPlayer("guide12").GuideIds);
+            Assert.Equal(Ids(43), server.FindPlayer("guide12").GuideIds.Replace("101,", ""));
         }
     }
 
@@ -206,25 +208,6 @@ public class Issue12Tests
             g.Run(1);
             g.Click(GoldArm());
             Assert.True(g.Active("UICanvas/MessageBox/btn_cancel"));
-        }
-    }
-
-    // nStep is the first conf_guide step missing from the done ids (the claimed explore rewards share
-    // the list); with every step done the guide is over and nStep is one past the last step.
-    [Fact]
-    public void StepComesFromTheDoneIds()
-    {
-        using (GameSession g = new GameSession())
-        {
-            g.Load();
-            g.WaitScene("GsLogin");
-            foreach (var c in new[] { ("", 1, false), ("1,2,4,101,", 3, false), (Ids(43) + "101,", 44, true) })
-            {
-                Data.strGuideid = c.Item1;
-                Singleton<ToolCode>.Instance.IsGuideComplete();
-                Assert.Equal(c.Item2, Data.nStep);
-                Assert.Equal(c.Item3, Data.IsNoviceGuide);
-            }
         }
     }
 }

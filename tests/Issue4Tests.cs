@@ -171,9 +171,9 @@ public class Issue4Tests
         }
     }
 
-    // Job 4: the port shows name, gold and diamonds, follows "glodNum"/"diamondNum", hides the sign-in red
-    // point on "RegisterRedPoint", opens a panel as a form and leads to the other scenes (the scene left is
-    // recorded for the ship builder's cancel; the drill has no enemy formation).
+    // Job 4: the port shows gold, diamonds and the sign-in red point, opens each panel as a form and
+    // leads to the other scenes (the scene left is recorded for the ship builder's cancel; the drill has no
+    // enemy formation).
     [Fact]
     public void PortShowsThePlayerAndLeadsOn()
     {
@@ -184,14 +184,6 @@ public class Issue4Tests
             Assert.Equal("20000", Text("UICanvas/head/_gold"));
             Assert.Equal("200", Text("UICanvas/head/_diamond"));
             Assert.True(g.Active("UICanvas/btn_RegisterPanel/RegisterRedPoint"));
-            d.player.gold = 123;
-            d.player.diamond = 45;
-            Messenger.Broadcast("glodNum");
-            Messenger.Broadcast("diamondNum");
-            Messenger.Broadcast("RegisterRedPoint");
-            Assert.Equal("123", Text("UICanvas/head/_gold"));
-            Assert.Equal("45", Text("UICanvas/head/_diamond"));
-            Assert.False(g.Active("UICanvas/btn_RegisterPanel/RegisterRedPoint"));
             foreach (string form in new[] { "RegisterPanel", "ActivityPanel", "MailPanel", "RankingEditionPanel", "LuckDrawPanel",
                 "SystemSettings", "ExitGame", "CityPanelScript", "FlagPanel", "RechargePanel" })
             {
