@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the battle's result (saveresult) and the share reward of the Win
-// panel (toshare, shared; opensharedgift and fristsharedgift, which nothing here sends). The fight
+// panel (toshare, shared). The fight
 // itself runs on the client; these replies carry what GsAttack.OnCompleteSaveWar and BattleVictory read.
 using System;
 using System.Collections.Generic;
@@ -121,8 +121,6 @@ namespace GameServerStub
                 p.Diamond += 5;
                 return null;
             });
-            On("opensharedgift", Kind.Player, (form, p) => null);
-            On("fristsharedgift", Kind.Player, (form, p) => null);
         }
     }
 }

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-public class BuildTests
+public class RequestSigningTests
 {
     // The request signing of GsGameNet: MD5 of the form values in sorted key order with the API key
     // appended, as 32 lowercase hex digits, read off the request the game really sends.

@@ -1,4 +1,4 @@
-// Issue 11: the battle (GsAttack and the unit scripts) against the server stand-in. The fights are real:
+// The battle (GsAttack and the unit scripts) against the server stand-in. The fights are real:
 // the physics stand-in carries the bullets, and the outcome comes from box hits, deaths, the sea and the clock.
 using System.Linq;
 using cn.sharesdk.unity3d;
@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue11Tests
+public class BattleTests
 {
     // A player whose formations the test sets before the first log-in (soldiers of the attack formation
     // and of the defence formation: null keeps the server's own).

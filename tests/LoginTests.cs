@@ -1,4 +1,4 @@
-// Issue 4: log in, create a player, load the account and reach the port.
+// Log in, create a player, load the account and reach the port.
 using System.Collections;
 using System.IO;
 using GameServerStub;
@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue4Tests
+public class LoginTests
 {
     static string Text(string path) { return EngineRuntime.FindPath(path).GetComponent<Text>().text; }
 

@@ -1,11 +1,11 @@
-// Issue 12: the novice guide (ToolCode's guide methods, GuideManager and its GuidePanel, updateguide).
+// The novice guide (ToolCode's guide methods, GuideManager and its GuidePanel, updateguide).
 using System.Linq;
 using GameServerStub;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue12Tests
+public class GuideTests
 {
     const string Panel = "GuideManager/GuidePanel";
     const string Ok = "UICanvas/MessageBox/btn_ok";

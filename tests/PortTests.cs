@@ -1,11 +1,11 @@
-// Issue 5: the port's daily sign-in, daily tasks, activities and ranking.
+// The port's daily sign-in, daily tasks, activities and ranking.
 using System.Collections;
 using GameServerStub;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue5Tests
+public class PortTests
 {
     static string Text(string path) { return EngineRuntime.FindPath(path).GetComponent<Text>().text; }
 

@@ -1,4 +1,4 @@
-// Issue 9: the ship builder (GsCreateBoat, CreatBoat and its panels) against the server stand-in.
+// The ship builder (GsCreateBoat, CreatBoat and its panels) against the server stand-in.
 using System.Linq;
 using GameServerStub;
 using LitJson;
@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue9Tests
+public class ShipBuilderTests
 {
     const string List = "BottomCanvas/list/content/";
     const string Ok = "UICanvas/MessageBox/btn_ok";

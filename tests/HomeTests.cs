@@ -1,11 +1,11 @@
-// Issue 8: the home characters (GsHome, Homeland, homeInfo) against the server stand-in.
+// The home characters (GsHome, Homeland, homeInfo) against the server stand-in.
 using System.Linq;
 using GameServerStub;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue8Tests
+public class HomeTests
 {
     const string Grid = "UICanvas/Homeland/grid/";
 

@@ -1,10 +1,10 @@
-// Issue 6: mail, settings, exit and the luck draw.
+// Mail, settings, exit and the luck draw.
 using GameServerStub;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue6Tests
+public class MailSettingsTests
 {
     const string Content = "UICanvas/MailPanel/scrollPanel/scrollview/content/";
 

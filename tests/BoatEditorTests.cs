@@ -1,11 +1,11 @@
-// Issue 13: the boat layout editor (CreatBoatDomo) saves a layout with its picture and loads it back.
+// The boat layout editor (CreatBoatDomo) saves a layout with its picture and loads it back.
 using System;
 using System.Buffers.Binary;
 using System.IO;
 using UnityEngine;
 using Xunit;
 
-public class Issue13Tests
+public class BoatEditorTests
 {
     static void Place(GameSession g, string icon, string part, float x, float y)
     {

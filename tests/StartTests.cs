@@ -1,4 +1,4 @@
-// Issue 3: start, version check, config download and cache, the login screen and the server choice.
+// Start, version check, config download and cache, the login screen and the server choice.
 using System;
 using System.IO;
 using GameServerStub;
@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue3Tests
+public class StartTests
 {
     static string Text(string path) { return EngineRuntime.FindPath(path).GetComponent<Text>().text; }
 

@@ -1,4 +1,4 @@
-// Issue 7: the port shop (recruit soldiers, buy ships), the flag panel and the recharge panel.
+// The port shop (recruit soldiers, buy ships), the flag panel and the recharge panel.
 using System;
 using System.IO;
 using System.Linq;
@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue7Tests
+public class ShopTests
 {
     const string Shop = "UICanvas/CityPanelScript/";
 

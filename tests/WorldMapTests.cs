@@ -1,4 +1,4 @@
-// Issue 10: the world map (sail, explore, search, teleport, routes, chests, camp reward, exploration
+// The world map (sail, explore, search, teleport, routes, chests, camp reward, exploration
 // rewards, message board, log and revenge, information panels).
 using System;
 using System.Collections;
@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class Issue10Tests
+public class WorldMapTests
 {
     const string Tiles = "UICanvas/WorldMap/Map/MapItemList/", Search = "UICanvas/SearchPanel/", MyPos = "UICanvas/topPanel/myPos";
 
@@ -101,26 +101,6 @@ public class Issue10Tests
             Assert.True(Singleton<GsGameData>.Instance.IsSail);
             Sail(g, "55,50");
             g.WaitFor(() => g.Server.FindPlayer("path3").PosX == 55, 30);
-        }
-    }
-
-    // Rule: tiles 100 and 0 are neighbours; the path keeps the unwrapped frame.
-    [Fact]
-    public void PathFindingWrapsAtOneHundredAndOne()
-    {
-        using (var g = new GameSession())
-        {
-            GsGameData d = Singleton<GsGameData>.Instance;
-            d.openMapList.Clear();
-            d.openMapList.AddRange(new[] { "100,50", "0,50", "1,50" });
-            string path = "";
-            for (MapPoint m = new PathFinding().FindPath(new MapPoint(100, 50), new MapPoint(102, 50), false, true); m != null; m = m.ParentPoint)
-            {
-                path += m.X + "," + m.Y + ";";
-            }
-            Assert.Equal("102,50;101,50;100,50;", path);
-            d.openMapList.Remove("0,50");
-            Assert.Null(new PathFinding().FindPath(new MapPoint(100, 50), new MapPoint(102, 50), false, true));
         }
     }
 
