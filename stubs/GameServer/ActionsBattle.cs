@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the battle's result (saveresult) and the share reward of the Win
-// panel (toshare, shared). The fight
-// itself runs on the client; these replies carry what GsAttack.OnCompleteSaveWar and BattleVictory read.
+// panel (toshare, shared). The fight itself runs on the client; these replies carry what
+// GsAttack.OnCompleteSaveWar and BattleVictory read.
 using System;
 using System.Collections.Generic;
 using LitJson;
