@@ -76,7 +76,5 @@ public class sKVData
 	
 	public void Clear(){
 		valueMap.Clear();
-		// After this the map is null, so any later get or set call throws.
-		valueMap = null;
 	}
 }

@@ -109,4 +109,16 @@ public class StartTests
             Assert.Equal("本地二区", Text("UICanvas/Constituency/ServerName"));
         }
     }
+
+    // Key-value data: a cleared store is empty and keeps taking values.
+    [Fact]
+    public void ClearedKeyValueStoreKeepsWorking()
+    {
+        var kv = new sKVData();
+        kv.SetIntValue("gold", 5);
+        kv.Clear();
+        Assert.Equal(0, kv.GetIntValue("gold"));
+        kv.SetStringValue("name", "Sailor");
+        Assert.Equal("Sailor", kv.GetStringValue("name"));
+    }
 }
