@@ -165,7 +165,7 @@ public class GsLogo : MonoBehaviour
             }
             else
             {
-                if (nLoadCfg <= configs.Length)
+                if (nLoadCfg < configs.Length)
                 {
                     Singleton<GsGameData>.Instance.loadGameCfg(nLoadCfg);
                     nLoadCfg++;
