@@ -140,7 +140,7 @@ public class FileUtils : Singleton<FileUtils> {
 
         WWW bundle = new WWW(path + "//" + name);
         yield return bundle;
-        if (bundle.isDone)
+        if (bundle.isDone && string.IsNullOrEmpty(bundle.error))
         {
             byte[] model = bundle.bytes;
             int length = model.Length;
@@ -148,6 +148,7 @@ public class FileUtils : Singleton<FileUtils> {
             CreateBundleFile(Application.persistentDataPath , name, model,length);
 
         }
+        bundle.Dispose();
     }
 
     /// <summary>
