@@ -278,9 +278,13 @@ public class GsLogin : Singleton<GsLogin>
 
     public void OnBackBtnClick()
     {
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        jo.Call("startLogout");
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        {
+            using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+            {
+                jo.Call("startLogout");
+            }
+        }
     }
 
     public void OnClickConstituency()
@@ -346,42 +350,44 @@ public class GsLogin : Singleton<GsLogin>
         }
 
         string url = string.Empty;
+        // The query string carries the name and token escaped, as the login server reads them back.
+        string user = System.Uri.EscapeDataString(username ?? string.Empty), token = System.Uri.EscapeDataString(sign);
 
         switch (Singleton<GsGameData>.Instance.platform)
         {
             case "lenovo":
-                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username, sign, string.Empty, Singleton<GsGameData>.Instance.platform);
+                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user, token, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
             case "meizu":
-                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
+                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
             case "xiaomi":
                 url =
-                    string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username,
+                    string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user,
                         string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
             case "vivo":
-                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
+                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
             case "huawei":
-                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
+                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
             case "dangle":
-                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username, sign, string.Empty, Singleton<GsGameData>.Instance.platform);
+                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user, token, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
             case "aligames":
-                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
+                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
             case "360":
-                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
+                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user, string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
             case "baidu":
-                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username, sign, string.Empty, Singleton<GsGameData>.Instance.platform);
+                url = string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user, token, string.Empty, Singleton<GsGameData>.Instance.platform);
                 break;
 
             case "oppo":
                 url =
-                    string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", username,
+                    string.Format("http://login.example/login.aspx?username={0}&pwd={1}&sign={2}&opendev={3}", user,
                         string.Empty, string.Empty, Singleton<GsGameData>.Instance.platform);
 
                 break;
@@ -428,5 +434,6 @@ public class GsLogin : Singleton<GsLogin>
                 }
             }
         }
+        w.Dispose();
     }
 }
