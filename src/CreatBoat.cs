@@ -541,8 +541,6 @@ public class CreatBoat : Singleton<CreatBoat>
                 return;
             }
         }
-        IsPullOutArm = true;
-        scroRect.enabled = false;
         IsClick = false;
         string[] strs = currentObj.name.Split('_');
         if (Singleton<GsGameData>.Instance.propArmData[int.Parse(strs[2])].mood < 2)
@@ -550,6 +548,8 @@ public class CreatBoat : Singleton<CreatBoat>
             Singleton<UIManager>.Instance.ShowMessage("士兵心情太低,无法出战", 0f, 0);
             return;
         }
+        IsPullOutArm = true;
+        scroRect.enabled = false;
         // The prefab path is "Prefabs/arms/arm_<armid>".
         obj = Instantiate(Resources.Load("Prefabs/arms/arm_" + strs[0])) as GameObject;
         obj.name = currentObj.name;

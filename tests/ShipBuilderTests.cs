@@ -142,6 +142,7 @@ public class ShipBuilderTests
             Drag(g, "10003_1_5", 800, 400);
             Assert.True(g.Logged("士兵心情太低,无法出战"));
             Assert.Null(Arm("10003_1_5"));
+            Assert.True(EngineRuntime.FindPath("BottomCanvas/list").GetComponent<ScrollRect>().enabled);
         }
     }
 
@@ -185,6 +186,26 @@ public class ShipBuilderTests
             Assert.Null(Arm("10001_1_1"));
             Assert.True(g.Active(List + "10001_1_1"));
             Assert.Equal("船员 0/20", Text("BottomCanvas/limitnum"));
+        }
+    }
+
+    // A hold on another piece of the boat does not spoil the next quick tap on a soldier.
+    [Fact]
+    public void TapAfterHoldingAnotherPieceOpensAim()
+    {
+        using (GameSession g = new GameSession())
+        {
+            Account(g, "boat14");
+            EnterBuilder(g, "boat14");
+            Assert.Null(EngineRuntime.Press("Boat/10000_1_0"));
+            g.Run(0.5f);
+            EngineRuntime.Release();
+            g.Run(0.2f);
+            Assert.Null(EngineRuntime.Press("Boat/10001_1_1"));
+            g.Run(0.05f);
+            EngineRuntime.Release();
+            g.Run(0.2f);
+            Assert.True(g.Active("UICanvas/Arrow"));
         }
     }
 
