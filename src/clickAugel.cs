@@ -14,6 +14,10 @@ public class clickAugel : MonoBehaviour {
 	}
 	void Update () {
 		if (Input.GetMouseButton (0)) {
+			// Each press counts its hold time from zero.
+			if (Input.GetMouseButtonDown (0)) {
+				_clickTime = 0;
+			}
 			// While the aim arrow is open, hold time stays zero so OnMouseUp counts no click.
 			if (arrow.gameObject.activeInHierarchy) {
 				_clickTime = 0;
