@@ -162,8 +162,8 @@ public class CreatBoatDomo : MonoBehaviour
             string data = JsonMapper.ToJson(termlist);
             // The layout and its screenshot share a base name, for example "a" gives "a.txt" and
             // "a.png".
-            Singleton<FileUtils>.Instance.CreateFile(Application.persistentDataPath, text_input.text + ".txt", data);
-            GameObject.Find("ShootCamera").GetComponent<ScreenShot>().startShoot(text_input.text + ".png");
+            Singleton<FileUtils>.Instance.CreateFile(Application.persistentDataPath, text_input.text.Trim() + ".txt", data);
+            GameObject.Find("ShootCamera").GetComponent<ScreenShot>().startShoot(text_input.text.Trim() + ".png");
             savePanel.gameObject.SetActive(false);
         }
     }
@@ -206,9 +206,11 @@ public class CreatBoatDomo : MonoBehaviour
                     go.name = info.armid + "_" + info.level + "_" + info.code;
                     go.transform.SetParent(boat, false);
                     go.transform.localPosition = new Vector3((float)info.x, (float)info.y, 0);
-                    // Restores the fields saved for type 1. Other types get position only.
+                    // Restores the fields saved for type 1, with gravity off as for a placed part.
+                    // Other types get position only.
                     if (info.type == 1)
                     {
+                        go.GetComponent<Rigidbody2D>().gravityScale = 0;
                         go.transform.Find("body").localEulerAngles = new Vector3(0, 0, (float)info.rotation);
                         go.transform.Find("body").localScale = new Vector3((float)info.scale, 1, 1);
                         go.AddComponent<clickAugel>();

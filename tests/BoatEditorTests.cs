@@ -53,4 +53,26 @@ public class BoatEditorTests
             Assert.Equal(2, EngineRuntime.FindPath("boat").transform.childCount);
         }
     }
+
+    // A part taken from the list and not yet dropped floats where it appeared, and loads back there.
+    [Fact]
+    public void FloatingPartLoadsWhereSaved()
+    {
+        using (GameSession g = new GameSession())
+        {
+            g.Load("CreatBoatDomo");
+            g.Run(0.2f);
+            g.Click("UICanvas/content/10001_1_0");
+            g.Run(0.5f);
+            Vector3 archer = Pos("boat/10001_1_0");
+            g.Click("UICanvas/btn_save");
+            g.Type("UICanvas/savePanel/text_input", "one");
+            g.Click("UICanvas/savePanel/btn_saveOread");
+            g.Click("UICanvas/btn_reset");
+            g.Click("UICanvas/btn_load");
+            g.Click("UICanvas/savePanel/btn_saveOread");
+            g.Run(0.5f);
+            Assert.Equal(archer.y, Pos("boat/10001_1_0").y, 3);
+        }
+    }
 }
