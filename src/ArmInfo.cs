@@ -208,8 +208,8 @@ public class ArmInfo : GsUIForm {
         Singleton<UIManager>.Instance.ShowMessageBox("进阶需要消耗" + nGold + "金币与一个同类型同等级小兵，是否选择进阶？", 0, (i) => {
             // Advancing consumes another soldier with the same armid and level.
             if (IsAdvanced()) {
-                // Gold must be strictly greater than the price, so exactly equal gold is refused.
-                if (nGold < Singleton<GsGameData>.Instance.player.gold) {
+                // Gold must cover the price, as for feeding.
+                if (nGold <= Singleton<GsGameData>.Instance.player.gold) {
                     table.Clear();
                     table.Add("id", _currentID.ToString());
                     // guideid 10 is sent only while the novice guide is unfinished and the step is

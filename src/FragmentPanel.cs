@@ -98,9 +98,10 @@ public class FragmentPanel : GsUIForm
     IEnumerator UpdataItem()
     {
         // Press effect: the slot shrinks to 0.8 for 0.1 seconds, then returns to full size.
-        CurrentGo.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
+        GameObject go = CurrentGo;
+        go.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
         yield return new WaitForSeconds(0.1f);
-        CurrentGo.transform.localScale = new Vector3(1, 1, 1);
+        go.transform.localScale = new Vector3(1, 1, 1);
     }
 
     public void OnClickGive()

@@ -97,7 +97,7 @@ public class GsCreateBoat : Singleton<GsCreateBoat>{
 				OnClickDeffend();
 				Singleton<GsGameData>.Instance.nStep=16;
 			}
-			if(Singleton<GsGameData>.Instance.nStep==16||Singleton<GsGameData>.Instance.nStep==18||Singleton<GsGameData>.Instance.nStep==19||Singleton<GsGameData>.Instance.nStep==20||Singleton<GsGameData>.Instance.nStep==21){
+			else if(Singleton<GsGameData>.Instance.nStep==16||Singleton<GsGameData>.Instance.nStep==18||Singleton<GsGameData>.Instance.nStep==19||Singleton<GsGameData>.Instance.nStep==20||Singleton<GsGameData>.Instance.nStep==21){
 				OnClickDeffend();
 			}
 			Guide ();
@@ -445,7 +445,7 @@ public class GsCreateBoat : Singleton<GsCreateBoat>{
 		Resources.UnloadUnusedAssets();
 		btn_attack.onClick.RemoveListener(OnClickAttack);
 		btn_deffend.onClick.RemoveListener(OnClickDeffend);
-		goldAdd.onClick.AddListener(OnAddGold);
+		goldAdd.onClick.RemoveListener(OnAddGold);
 		Messenger.RemoveListener("glodNum", setGold);
 		Messenger.RemoveListener("diamondNum", setDiamond);
 		Messenger.RemoveListener("flagChange",setFlag);

@@ -45,6 +45,7 @@ public class ScreenShot : MonoBehaviour {
 		RenderTexture.active = null; // added to avoid errors  
 		GameObject.Destroy(rt);  
 		byte[] bytes = screenShot.EncodeToPNG();
+		GameObject.Destroy(screenShot);
 
 		// The caller's name is used as the file name as is, extension included.
 		string filename = Application.persistentDataPath+"/"+name;
