@@ -646,9 +646,6 @@ public class GsWorldMap : Singleton<GsWorldMap> {
         CancelInvoke("InvokeDo");
         btn_goto.onClick.RemoveAllListeners();
         Vector3 wantTopos = new Vector3(-point.x * 150, -point.y * 150);
-        // Tiles around the destination load before the tween so the sea is there when the map
-        // arrives.
-        loadMapByPos(point.x, point.y);
 
         MapPoint startPoint = new MapPoint(currPoint.x, currPoint.y);
         MapPoint endPoint = new MapPoint(point.x, point.y);
@@ -676,6 +673,9 @@ public class GsWorldMap : Singleton<GsWorldMap> {
             Singleton<UIManager>.Instance.ShowMessage("目的地太远，航海需要循序渐进！", 0, 0);
             return;
         }
+        // Tiles around the destination load once the path is accepted, before the tween so the sea
+        // is there when the map arrives.
+        loadMapByPos(point.x, point.y);
         // The boat faces right (scale x 1) only when sailing to a larger x. A purely vertical move
         // also takes the mirrored branch.
         if (currPoint.x < point.x)

@@ -86,7 +86,8 @@ public class WorldMapTests
         }
     }
 
-    // Rule: over 20 path nodes are refused, 20 are sailed (a winding channel).
+    // Rule: over 20 path nodes, or no path (the diagonal 49,49), are refused and the sea around the boat
+    // stays; 20 are sailed (a winding channel).
     [Fact]
     public void PathOfMoreThanTwentyNodesIsRefused()
     {
@@ -99,6 +100,9 @@ public class WorldMapTests
             Sail(g, "54,50");
             Assert.True(g.Logged("目的地太远，航海需要循序渐进！"));
             Assert.True(Singleton<GsGameData>.Instance.IsSail);
+            Assert.True(g.Active(Tiles + "40,50"));
+            Sail(g, "49,49");
+            Assert.True(g.Active(Tiles + "60,50") && g.Active(Tiles + "50,57"));
             Sail(g, "55,50");
             g.WaitFor(() => g.Server.FindPlayer("path3").PosX == 55, 30);
         }
