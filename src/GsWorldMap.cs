@@ -694,18 +694,15 @@ public class GsWorldMap : Singleton<GsWorldMap> {
         {
             path[i] = pathStack.Pop();
             obj_point = Instantiate(Resources.Load("Prefabs/Base/pathpoint")) as GameObject;
-            obj_point.transform.SetParent(mapTrans, false);
+            obj_point.transform.SetParent(PointParent, false);
             obj_point.transform.localPosition = new Vector3(path[i].x, path[i].y);
         }
         // One marker per segment at its midpoint: nodes (0,0) and (150,0) give a marker at (75,0).
-        for (int j = 0; j < path.Length; j++)
+        for (int j = 0; j + 1 < path.Length; j++)
         {
             obj_point = Instantiate(Resources.Load("Prefabs/Base/pathpoint")) as GameObject;
             obj_point.transform.SetParent(PointParent, false);
-            if (j + 1 < path.Length)
-            {
-                obj_point.transform.localPosition = new Vector3((path[j].x + path[j + 1].x) / 2, (path[j].y + path[j + 1].y) / 2);
-            }
+            obj_point.transform.localPosition = new Vector3((path[j].x + path[j + 1].x) / 2, (path[j].y + path[j + 1].y) / 2);
         }
         goMask.SetActive(true);
         Singleton<SoundManage>.Instance.playAudio(cameraSource, "Sail", 1, true);
@@ -1272,14 +1269,11 @@ public class GsWorldMap : Singleton<GsWorldMap> {
             obj_point.transform.SetParent(PointParent, false);
             obj_point.transform.localPosition = new Vector3(path[i].x, path[i].y);
         }
-        for (int i = 0; i < path.Length; i++)
+        for (int i = 0; i + 1 < path.Length; i++)
         {
             obj_point = Instantiate(Resources.Load("Prefabs/Base/PosPoint")) as GameObject;
             obj_point.transform.SetParent(PointParent, false);
-            if (i + 1 < path.Length)
-            {
-                obj_point.transform.localPosition = new Vector3((path[i].x + path[i + 1].x) / 2, (path[i].y + path[i + 1].y) / 2);
-            }
+            obj_point.transform.localPosition = new Vector3((path[i].x + path[i + 1].x) / 2, (path[i].y + path[i + 1].y) / 2);
         }
     }
 

@@ -187,13 +187,13 @@ public class WorldMapTests
             g.Type("UICanvas/PosPanel/X", "52");
             g.Type("UICanvas/PosPanel/Y", "50");
             g.Click("UICanvas/PosPanel/btn_route");
-            Assert.Equal(6, Children(points));
+            Assert.Equal(5, Children(points));
             Assert.True(g.Active("UICanvas/WorldMap/Map/btn_point"));
             g.Click("UICanvas/bottomPanel/btn_go");
             g.WaitScene("GsMain");
             g.Click("UICanvas/btn_WorldMap");
             g.WaitScene("GsWorldMap");
-            g.WaitFor(() => Children(points) == 6, 10);
+            g.WaitFor(() => Children(points) == 5, 10);
             g.Click("UICanvas/topPanel/btn_pos");
             Assert.Equal("清空路线", Text("UICanvas/PosPanel/btn_route/Text"));
             g.Click("UICanvas/PosPanel/btn_route");
