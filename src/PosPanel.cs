@@ -23,6 +23,8 @@ public class PosPanel : GsUIForm
     Transform UICanvas;
 
     private bool IsEmpty;                   //第一次点击空 第二次点击显示
+    private int moveX;                      //确认移动的坐标
+    private int moveY;
     Transform effect_cloud;
 
     private void Awake()
@@ -80,8 +82,12 @@ public class PosPanel : GsUIForm
             Singleton<UIManager>.Instance.ShowMessage("坐标不能为空！", 0f, 0f);
             return;
         }
-        int tempX = int.Parse(X.text);
-        int tempY = int.Parse(Y.text);
+        int tempX, tempY;
+        if (!int.TryParse(X.text, out tempX) || !int.TryParse(Y.text, out tempY))
+        {
+            Singleton<UIManager>.Instance.ShowMessage("该坐标不存在！", 0f, 0f);
+            return;
+        }
 
         // The same-position check runs before the range check; valid coordinates are 0 to 100
         // inclusive on both axes.
@@ -124,8 +130,8 @@ public class PosPanel : GsUIForm
    /// </summary>
     public void OnClickMovetoPos()
     {
-        // Order inside the confirm: at least 2 diamonds, non-empty fields, not the current
-        // position, in range, then open.
+        // Order inside the confirm: at least 2 diamonds, non-empty fields, whole numbers, not the
+        // current position, in range, then open.
         Singleton<UIManager>.Instance.ShowMessageBox("确定花费2钻石并移动到坐标对应的海域吗？", 0, (b) =>
         {
             if (Singleton<GsGameData>.Instance.player.diamond<2)
@@ -139,8 +145,12 @@ public class PosPanel : GsUIForm
                 Singleton<UIManager>.Instance.ShowMessage("坐标不能为空！", 0f, 0f);
                 return;
             }
-            int tempX = int.Parse(X.text);
-            int tempY = int.Parse(Y.text);
+            int tempX, tempY;
+            if (!int.TryParse(X.text, out tempX) || !int.TryParse(Y.text, out tempY))
+            {
+                Singleton<UIManager>.Instance.ShowMessage("该坐标不存在！", 0f, 0f);
+                return;
+            }
 
             if (tempX == Singleton<GsGameData>.Instance.player.posx && tempY == Singleton<GsGameData>.Instance.player.posy)
             {
@@ -161,6 +171,8 @@ public class PosPanel : GsUIForm
                 return;
             }
 
+            moveX = tempX;
+            moveY = tempY;
             effect_cloud.gameObject.SetActive(true);
             // The move request is sent 2 s later, after the cloud effect starts.
             Invoke("OnClickPos", 2f);
@@ -170,10 +182,10 @@ public class PosPanel : GsUIForm
 
     void OnClickPos()
     {
-        // X and Y are parsed again here, so the request uses whatever the fields hold when the
-        // delay ends.
-        int tempX = int.Parse(X.text);
-        int tempY = int.Parse(Y.text);
+        // The coordinates checked at the confirm are sent, whatever the fields hold when the delay
+        // ends.
+        int tempX = moveX;
+        int tempY = moveY;
 
         Hashtable table = new Hashtable();
         table.Clear();
