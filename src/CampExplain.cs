@@ -42,7 +42,7 @@ public class CampExplain : GsUIForm {
         {
             // faceType 1 pairs with IsCampWin 1, and faceType 2 with IsCampWin -1. The button
             // lights only when the player's faction matches that value.
-            if (Singleton<GsGameData>.Instance.player.faceType == 1)            //是海盗
+            if (Singleton<GsGameData>.Instance.player.faceType == 1)            //是海军
             {
                 if (Singleton<GsGameData>.Instance.IsCampWin == 1)                   //胜利
                 {
@@ -56,7 +56,7 @@ public class CampExplain : GsUIForm {
                     btn_Reward.transform.GetChild(1).GetComponent<Image>().color = Color.gray;
                     btn_Reward.transform.GetChild(1).GetChild(0).GetComponent<Text>().color = Color.black;
                 }
-            }else if (Singleton<GsGameData>.Instance.player.faceType == 2)       //是海军
+            }else if (Singleton<GsGameData>.Instance.player.faceType == 2)       //是海盗
             {
                 if (Singleton<GsGameData>.Instance.IsCampWin == -1)                   //胜利
                 {
@@ -81,12 +81,12 @@ public class CampExplain : GsUIForm {
             btn_Reward.enabled = false;
         }
         // IsCampWin is 1 or -1 for a decided war. Any other value is treated as a draw.
-        if (Singleton<GsGameData>.Instance.IsCampWin == 1)              //海盗胜利
+        if (Singleton<GsGameData>.Instance.IsCampWin == 1)              //海军胜利
         {
             NavyIcon.sprite = spWin;
             PirateIcon.sprite = spFail;
         }
-        else if(Singleton<GsGameData>.Instance.IsCampWin == -1)         //海军胜利
+        else if(Singleton<GsGameData>.Instance.IsCampWin == -1)         //海盗胜利
         {
             NavyIcon.sprite = spFail; 
             PirateIcon.sprite = spWin;

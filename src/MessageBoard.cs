@@ -93,7 +93,7 @@ public class MessageBoard : MonoBehaviour {
                     go.GetComponent<Text>().text = info.nickname;
                     // Bubble width is the text width plus padding, capped at 490; height is always
                     // the text height plus 65.
-                    if (text.preferredWidth + 60 > 490)             //大于490的最大
+                    if (text.preferredWidth + 70 > 490)             //大于490的最大
                     {
                         go.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = (new Vector2(490f, text.preferredHeight + 65f));    //修改羊皮纸大小
                     }
@@ -191,7 +191,7 @@ public class MessageBoard : MonoBehaviour {
 
         content.GetComponent<RectTransform>().sizeDelta = new Vector2(590, tempheight+70f);
         // Scrolls the view to the bottom of the list.
-        scrollrect.normalizedPosition = UnityEngine.Vector2.down;
+        scrollrect.normalizedPosition = UnityEngine.Vector2.zero;
     }
 
     // Update is called once per frame
