@@ -152,6 +152,9 @@ public class LuckDrawItemIcon : Singleton<LuckDrawItemIcon>
         {
             tran.GetChild(0).gameObject.SetActive(false);
         }
+        // The card may still show the other layer from an earlier draw; the prize below shows its own.
+        tran.GetChild(2).gameObject.SetActive(false);
+        tran.GetChild(3).gameObject.SetActive(false);
         if (info.goodstype == 0)
         {
             

@@ -21,6 +21,7 @@ public class MailPanel : GsUIForm
 	void Awake()
 	{
         table = new Hashtable();
+        Messenger.AddListener<JsonData>("maillist", OnMailList);
         Messenger.AddListener<JsonData>("getattach", OnCompleteReward);
         Messenger.AddListener("delmail", OnCompleteDelMail);
         EventTriggerListener.Get(btn_close.gameObject).onClick = OnClose;
@@ -32,10 +33,13 @@ public class MailPanel : GsUIForm
         table.Clear();
         Singleton<GsGameNet>.Instance.GetGameData("maillist", table);
         Singleton<UIManager>.Instance.StartWaiting(0);
-        // The list is built after a fixed 0.3 s, not on the maillist reply. It shows whatever
-        // DicMail holds at that moment.
-        Invoke("InitMailList", 0.3f);
 	}
+
+    // ShowMail, listening since the port opened, has put the reply into DicMail first.
+    void OnMailList(JsonData json)
+    {
+        InitMailList();
+    }
 	
     //邮件列表初始化
     void InitMailList()
@@ -277,6 +281,7 @@ public class MailPanel : GsUIForm
 	void OnDestroy()
 	{
         table.Clear();
+        Messenger.RemoveListener<JsonData>("maillist", OnMailList);
         Messenger.RemoveListener<JsonData>("getattach", OnCompleteReward);
         Messenger.RemoveListener("delmail", OnCompleteDelMail);
 	}

@@ -53,6 +53,24 @@ public class MailSettingsTests
         }
     }
 
+    // Rule of job 1: a mail list that comes a second late is shown, with what it lists.
+    [Fact]
+    public void LateMailListIsShown()
+    {
+        using (var g = new GameSession())
+        {
+            g.EnterPort("latemail");
+            g.Server.On("maillist", GameServer.Kind.Player, (f, p) =>
+            {
+                System.Threading.Thread.Sleep(1000);
+                return LitJson.JsonMapper.ToObject("{\"errorno\":0,\"msg\":\"\",\"mlist\":[{\"msgid\":7,\"msg\":\"late\",\"hasget\":0,\"createtime\":0,\"attach\":\"\",\"astatus\":0}]}");
+            });
+            g.Click("UICanvas/btn_MailPanel");
+            g.WaitFor(() => g.Active(Content + "7"), 10, "the late mail");
+            Assert.Equal(1, EngineRuntime.FindPath(Content.TrimEnd('/')).transform.childCount);
+        }
+    }
+
     // Job 2 and its rules: settings show the id and switch the music; a gift code arrives as a mail once,
     // an empty or unknown one is refused; logging out goes back to the start and a second log-in in the same
     // run reaches the port.
@@ -133,6 +151,34 @@ public class MailSettingsTests
             g.Run(1.2f);
             Assert.False(g.Active("UICanvas/LuckDrawPanel/itemList"));
             Assert.Equal("今日抽奖次数:2", Text("UICanvas/LuckDrawPanel/Count_text"));
+        }
+    }
+
+    // Rule of job 4: a draw made while the last one still shows puts each card's new prize alone on it, here
+    // fragments where gold was.
+    [Fact]
+    public void NextDrawHidesTheLastPrizes()
+    {
+        using (var g = new GameSession())
+        {
+            int draws = 0;
+            g.Server.On("lottery", GameServer.Kind.Player, (f, p) =>
+            {
+                string e = ++draws == 1 ? "{\"code\":0,\"goodstype\":1,\"num\":5000,\"selecet\":" : "{\"code\":101,\"goodstype\":4,\"num\":1,\"selecet\":";
+                return LitJson.JsonMapper.ToObject("{\"num\":" + (3 - draws) + ",\"list\":[" + e + "1}" + string.Concat(System.Linq.Enumerable.Repeat("," + e + "0}", 8)) + "]}");
+            });
+            g.EnterPort("redrawer");
+            Singleton<GsGameData>.Instance.IsPrompt[1] = false;
+            g.Click("UICanvas/btn_LuckDrawPanel");
+            g.Run(1.2f);
+            g.Click("UICanvas/LuckDrawPanel/itemIconList/Item_1");
+            g.WaitFor(() => g.Active("UICanvas/LuckDrawPanel/itemList/Item_9/icon"), 10, "the gold");
+            g.Click("UICanvas/LuckDrawPanel/itemIconList/Item_2");
+            g.WaitFor(() => g.Active("UICanvas/LuckDrawPanel/itemList/Item_9/name"), 10, "the fragments");
+            for (int i = 1; i <= 9; i++)
+            {
+                Assert.False(g.Active("UICanvas/LuckDrawPanel/itemList/Item_" + i + "/icon"));
+            }
         }
     }
 
