@@ -57,10 +57,11 @@ public class RechargePanel : Singleton<RechargePanel>
         foreach (var info in Singleton<GsGameData>.Instance.rechargeCfg.Values)
         {
             // The first paystate entry with a matching code decides the bonus label. Configs with
-            // no entry get no row, and rows follow rechargeCfg order.
+            // no entry get no row, and rows follow rechargeCfg order. Slots past the paystate
+            // entries stay null.
             for (int i = 0; i < arr.Length; i++)
             {
-                if (info.code == int.Parse(arr[i].Split(':')[0]))
+                if (arr[i] != null && info.code == int.Parse(arr[i].Split(':')[0]))
                 {
                     num = int.Parse(arr[i].Split(':')[1]);
                     CreateRechargeInfo(info, num);

@@ -177,6 +177,22 @@ public class ShopTests
         }
     }
 
+    // Rule of job 4: a paystate that names fewer packs than the table lists just those.
+    [Fact]
+    public void RechargeListsOnlyThePaystatePacks()
+    {
+        using (var g = new GameSession())
+        {
+            g.Server.On("getinfo", GameServer.Kind.Player, (f, p) => LitJson.JsonMapper.ToObject("{\"paystate\":\"2:1;3:2\"}"));
+            Enter(g, "fewpacks");
+            g.Click("UICanvas/btn_RechargePanel");
+            Transform grid = EngineRuntime.FindPath("UICanvas/RechargePanel/grid").transform;
+            g.WaitFor(() => grid.childCount == 2, 10, "the two packs");
+            Assert.Equal("送20K", Text("UICanvas/RechargePanel/grid/RechargeInfo(Clone)/getGold"));
+            Assert.True(g.Active("UICanvas/RechargePanel/grid/RechargeInfo(Clone)[1]/song"));
+        }
+    }
+
     // Rule: a purchase the player cannot afford is refused by the client, and nothing is asked of the server.
     [Fact]
     public void UnaffordablePurchasesAreRefusedBeforeAnyRequest()
