@@ -141,7 +141,8 @@ public class CityPanelScript : GsUIForm {
         for (int i=0;i< str.Length; i++)
         {
             SoldierInfo info =Singleton<GsGameData>.Instance.soldierCfg_2[int.Parse(str[i])];
-            Transform trans = listPanel.GetChild(i);
+            // The recruit tab's own list: listPanel moves to the ship tab when it opens meanwhile.
+            Transform trans = armPanel.Find("listPanel").GetChild(i);
             trans.gameObject.SetActive(true);
             trans.name = "arm_" + info.id;
             EventTriggerListener.Get(trans.gameObject).onClick = OnArmInfo;
@@ -285,7 +286,7 @@ public class CityPanelScript : GsUIForm {
         for (int i = 0; i < str.Length; i++)
         {
             BoatInfo info = Singleton<GsGameData>.Instance.boatCfg[int.Parse(str[i])];
-            Transform trans = listPanel.GetChild(i);
+            Transform trans = boatPanel.Find("listPanel").GetChild(i);
             trans.gameObject.SetActive(true);
             trans.Find("boat").GetComponent<Image>().sprite = Singleton<GsResourceManager>.Instance.IconBoats[info.icon];
             trans.Find("name").GetComponent<Text>().text = info.name;
@@ -324,8 +325,8 @@ public class CityPanelScript : GsUIForm {
     }
     private void OnClickRecruit(GameObject go)
     {
-        // Refused while propArmData holds more entries than player.Warehouse.
-        if (Singleton<GsGameData>.Instance.player.Warehouse < Singleton<GsGameData>.Instance.propArmData.Count)
+        // Refused once propArmData holds as many entries as player.Warehouse.
+        if (Singleton<GsGameData>.Instance.player.Warehouse <= Singleton<GsGameData>.Instance.propArmData.Count)
         {
             Singleton<UIManager>.Instance.ShowMessage("兵营仓库已达上限，请升级仓库后购买");
             return;

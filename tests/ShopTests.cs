@@ -228,8 +228,8 @@ public class ShopTests
         }
     }
 
-    // Rule: the server's refusal reaches the player as its message. The client lets a full barracks
-    // (as many soldiers as places) buy; the server refuses.
+    // Rule: the server's refusal reaches the player as its message. The barracks fill up (as many
+    // soldiers as places) after the log-in, so the client still lets the player buy; the server refuses.
     [Fact]
     public void ServerRefusalIsShown()
     {
@@ -237,8 +237,8 @@ public class ShopTests
         {
             g.Server.NewPlayersGuideDone = true;
             Player p = g.Server.AddAccount("crowded", null);
-            p.ArmsNum = p.Soldiers.Count;
             g.EnterPort("crowded");
+            p.ArmsNum = p.Soldiers.Count;
             g.Click("UICanvas/btn_CityPanelScript");
             g.Click(PathOf(Slots(g, "armPanel", GameServer.ArmOffers).First(b => b.name.Split('_')[2] == "0")));
             g.Click("UICanvas/MessageBox/btn_ok");
