@@ -62,6 +62,8 @@ public class FlagPanelScript : GsUIForm
         if (go.isOn)
         {
             infoPanel.gameObject.SetActive(false);
+            // Nothing is picked in the new list: Save asks for a pick, and a click shows the flag again.
+            currentFlag = 0;
             // Toggle names end in the flag type, for example "tab_2" lists type 2 flags.
             string[] goName = go.name.Split('_');
 
