@@ -78,7 +78,7 @@ public class Homeland : Singleton<Homeland>
         Singleton<SceneManage>.Instance.ChangeScene(SceneManage.SceneId.GsMain, true);
     }
 
-    public void OnDestory()
+    public void OnDestroy()
     {
         Resources.UnloadUnusedAssets();
         btnReturn.onClick.RemoveListener(Return);
