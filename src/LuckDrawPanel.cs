@@ -53,7 +53,7 @@ public class LuckDrawPanel : GsUIForm
     {
         for (int i = 0; i < itemIconList.childCount; i++)
         {
-            itemIconList.GetChild(i).transform.rotation = new Quaternion(0, 0, 0, 0);//卡牌旋转初始化
+            itemIconList.GetChild(i).transform.rotation = Quaternion.identity;//卡牌旋转初始化
             // itemList is indexed by itemIconList's index, so it needs at least as many children.
             itemList.GetChild(i).GetChild(2).gameObject.SetActive(false);//图标
             itemList.GetChild(i).GetChild(3).gameObject.SetActive(false);//物品名称
