@@ -50,7 +50,7 @@ public class homeInfo : MonoBehaviour {
     public Text teTime;
     /// <summary>
     /// True means the cooldown has passed and the bonus can be used. While it is false, Update
-    /// rewrites the countdown text every frame.
+    /// rewrites the countdown text every frame and sets it back to true when a shown countdown ends.
     /// </summary>
     private bool IsUse;
 
@@ -392,6 +392,16 @@ public class homeInfo : MonoBehaviour {
         {
             // Remaining seconds are (nTime + 21600) - now. Example: used 600 s ago leaves 21000 s.
             teTime.text = Singleton<ToolCode>.Instance.GenerateCoolDownTime_hms((nTime + 21600) - currentTime);
+            // When a shown cooldown runs out, the bonus is ready again, with the look HomeInfoInit gives it.
+            if (teTime.gameObject.activeSelf && currentTime - nTime > 21600)
+            {
+                IsUse = true;
+                teTime.gameObject.SetActive(false);
+                Image im = id == "mz1008" ? imEat : imUseGirl;
+                im.sprite = sprite[0];
+                im.transform.GetChild(0).GetComponent<Image>().sprite = sprite[id == "mz1008" ? 5 : 2];
+                (id == "mz1008" ? eatRedPoint : redPoint).SetActive(true);
+            }
         }
        
     }
