@@ -56,21 +56,23 @@ public class BulletScript : MonoBehaviour
 
     void Start()
     {
-        // Start runs once per instance, on first activation. Later reuse through OnInit keeps this
-        // MoveSpeed, and playerbody must already be set before that first Start.
+        // OnInit runs this again on every launch, so a reused projectile gets this launch's
+        // MoveSpeed; playerbody must already be set before the first Start.
         if (playerbody.parent.CompareTag("Player"))
         {
-            // Arc launch velocity is (0.8, 2) scaled by speed, boat scale and attack distance. The
-            // non-player side uses -2 for y.
-            MoveSpeed = Quaternion.Euler(playerbody.right * playerbody.localScale.x) * new Vector3(0.8f, 2, 0) * shootSpeed * PlayerBoat.lossyScale.x * nAttackDis;
+            // Arc launch velocity is (0.8, 2), mirrored in x by the arm's facing, turned by its
+            // angle and scaled by speed, boat scale and attack distance. The non-player side uses
+            // -2 for y and the mirrored angle.
+            MoveSpeed = Quaternion.Euler(playerbody.localEulerAngles) * new Vector3(0.8f * playerbody.localScale.x, 2, 0) * shootSpeed * PlayerBoat.lossyScale.x * nAttackDis;
         }
         else
         {
-            MoveSpeed = Quaternion.Euler(playerbody.right  *playerbody.localScale.x) * new Vector3(0.8f, -2, 0) * shootSpeed * EnemyBoat.lossyScale.x * nAttackDis;
+            MoveSpeed = Quaternion.Euler(-playerbody.localEulerAngles) * new Vector3(0.8f * playerbody.localScale.x, -2, 0) * shootSpeed * EnemyBoat.lossyScale.x * nAttackDis;
         }
 
 
         currentAngle = Vector3.zero;
+        dTime = 0;
     }
 
     private void Init()
@@ -114,9 +116,12 @@ public class BulletScript : MonoBehaviour
 
     public void OnInit(bool isEnemy, Transform player, int attackDis, int direction)
     {
-        // Clears a pending expiry left over from this object's previous use, so it does not fire
-        // early.
+        // Clears a pending expiry, a finished countdown and a rest on the sea left over from this
+        // object's previous use, so it does not end early or stay put.
         CancelInvoke("DesObj");
+        IsHide = false;
+        IsMove = true;
+        GetComponent<BoxCollider2D>().isTrigger = true;
 
         _isEnemy = isEnemy;
         playerbody = player;
@@ -128,6 +133,7 @@ public class BulletScript : MonoBehaviour
         nDirection = direction;//方向
 
         Init();
+        Start();
         // Both expiry and rotation are deferred by 0.1 s. Total life is therefore 0.1 s plus
         // bullet.leftTime.
         Invoke("DesObj", 0.1f);

@@ -130,7 +130,7 @@ public class MedicScript : MonoBehaviour
     public Transform playerbody;
     public GameObject prefabs;
     /// <summary>
-    /// Holds only the latest effect. DesObj returns whatever go refers to when it runs.
+    /// The latest effect. Each effect is handed to its own DesObj, which returns it 2 s later.
     /// </summary>
     private GameObject go;
     public AudioSource AuSource;
@@ -140,8 +140,8 @@ public class MedicScript : MonoBehaviour
 
         if (weapon.hptype == 2)
         {
-            // Healing happens only if the pool returned an effect. The return in 2 s is scheduled
-            // either way.
+            // Healing happens whether or not the pool returned an effect. An effect shown is
+            // returned 2 s later.
             go = PoolBullet.Get(prefabs.name);    
             if (go!=null)
             {
@@ -156,9 +156,9 @@ public class MedicScript : MonoBehaviour
                 go.gameObject.SetActive(true);
                 go.transform.SetParent(gameObject.transform, false);
                 go.transform.position = shotPos.position;
-                startArmMed();
+                StartCoroutine(DesObj(go));
             }
-            Invoke("DesObj", 2f);      
+            startArmMed();
         }
         else if (weapon.hptype == 1)
         {
@@ -171,9 +171,10 @@ public class MedicScript : MonoBehaviour
             Singleton<SoundManage>.Instance.playAudio(AuSource, "TreatmentBoat", 2);
         }
     }
-    void DesObj()
+    System.Collections.IEnumerator DesObj(GameObject effect)
     { 
-        PoolBullet.Return(go);
+        yield return new WaitForSeconds(2f);
+        PoolBullet.Return(effect);
     }
 
     void Update()

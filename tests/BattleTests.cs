@@ -72,6 +72,48 @@ public class BattleTests
         }
     }
 
+    // Pooled shots and effects in a drill against an empty defence: an archer aiming up shoots at nothing, so
+    // its arrows expire in flight and the pool hands them out again, each for its full life; a bomber facing
+    // left throws to the left; a healer with a 1.5 s cooldown puts each heal effect back 2 s after showing it.
+    [Fact]
+    public void PooledShotsLiveTheirTimeFlyTheirWayAndComeBack()
+    {
+        using (GameSession g = new GameSession())
+        {
+            Player p = Prepare(g, "pool01", null, Boat(g));
+            int archer = (int)p.Formations["attack"].Terms[9]["code"];
+            int bomber = g.Server.AddSoldier(p, 10004, 1).Id, medic = g.Server.AddSoldier(p, 10002, 1).Id;
+            JsonData attack = Boat(g, (archer, 1, 10001, 2.25), (bomber, 1, 10004, -0.75), (medic, 1, 10002, 0.75));
+            attack[attack.Count - 3]["rotation"] = 60.0;
+            attack[attack.Count - 2]["scale"] = -1.0;
+            p.Formations["attack"].Terms = attack;
+            g.EnterPort("pool01");
+            Singleton<GsGameData>.Instance.weaponCfg[100021].attackCD = 1.5f;
+            g.Click("UICanvas/btn_Drill");
+            g.WaitScene("GsAttack");
+            g.WaitFor(() => GsAttack.Instance.StartWar, 10, "the boats loaded");
+            Transform shots = GameObject.Find("BulletParent").transform;
+            Transform heal = GsAttack.Instance.attackTerms[medic].transform.Find("body/weapon/shotPos");
+            GameObject Shown(Transform parent, string name)
+            {
+                foreach (Transform t in parent) if (t.name == name + "(Clone)" && t.gameObject.activeSelf) return t.gameObject;
+                return null;
+            }
+            GameObject bomb = null, arrow = null, effect = null;
+            g.WaitFor(() => (bomb = Shown(shots, "bomb")) != null, 5, "a bomb");
+            float x = bomb.transform.position.x;
+            g.Run(0.3f);
+            Assert.True(bomb.transform.position.x < x, "the bomb flies left");
+            g.WaitFor(() => (arrow = Shown(shots, "arrow")) != null, 5, "an arrow");
+            g.WaitFor(() => !arrow.activeSelf, 5, "the arrow expired");
+            g.WaitFor(() => arrow.activeSelf, 5, "the arrow shot again");
+            g.Run(1);
+            Assert.True(arrow.activeSelf, "the arrow shot again flies on");
+            g.WaitFor(() => (effect = Shown(heal, "healeffect")) != null, 5, "a heal effect");
+            g.WaitFor(() => !effect.activeSelf, 2.1f, "the heal effect back in the pool");
+        }
+    }
+
     // J50 against a private ship, with the rule it rests on: each hit on the box takes 1; the enemy box at 0
     // wins, and saveresult brings gold with the sea's difficulty counted up, moods and the explored tile
     // opened; the Win panel closes to the map.
