@@ -596,6 +596,13 @@ public class BulletScript : MonoBehaviour
     }
     private void FlyKnife(int type=0)
     {
+        // A knife effect still waiting from this object's previous use goes back before trBullet
+        // is taken for the next one.
+        if (IsInvoking("HideObj"))
+        {
+            CancelInvoke("HideObj");
+            HideObj();
+        }
         trBullet = PoolBullet.Get(prefabs.name);
         if (trBullet != null)
         {
