@@ -29,7 +29,7 @@ public class GunPowderScript : MonoBehaviour {
         {
             // Type 1 flies straight with no gravity. Other types get a single force push here, and
             // gravity then shapes the path.
-            rigidbody.velocity = playerbody.localRotation * Vector2.right * bullet.shootSpeed;
+            rigidbody.velocity = playerbody.localRotation * Vector2.right * bullet.shootSpeed * playerbody.localScale.x;
             rigidbody.gravityScale = 0;
         }
         else
