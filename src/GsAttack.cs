@@ -589,7 +589,6 @@ public class GsAttack : Singleton<GsAttack>
         // The scale is restored before the Invoke below, because Invoke runs on scaled time and
         // would not fire at 0.
         Time.timeScale = 1;
-        IsSend = false;
         string str = json.ToJson();
         foreach (TermInfo info in Singleton<GsGameData>.Instance.attackTerms)
         {
@@ -782,7 +781,7 @@ public class GsAttack : Singleton<GsAttack>
     public void OnClickAttackReturn()
     {
         // Confirming counts as a loss. IsSend prevents a second send if the result is already on
-        // its way.
+        // its way or answered.
         Singleton<UIManager>.Instance.ShowMessageBox("战斗未结束，现在返航战斗失败 是否选择返航?", 0, (obj) =>
         {
             if (!IsSend)
