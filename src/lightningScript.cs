@@ -95,10 +95,12 @@ public class lightningScript : MonoBehaviour {
 		if (golightning == null)
 			return;
 		// Boats and boxes are looked up again for every strike. No strike is placed once either
-		// box is destroyed.
+		// box is destroyed, and the bullet taken goes back to the pool.
 		BoxInfo ();
-		if(PlayerBox==null||EnemyBox==null)
+		if(PlayerBox==null||EnemyBox==null) {
+			PoolBullet.Return (golightning);
 			return;
+		}
 		golightning.GetComponent<lightningBullet> ().InitInfo (damage, bullet, _isEnemy, armParent);
 		if (this.armParent.CompareTag ("Player")) {
 			int child=Random.Range(0,EnemyBoat.childCount);
