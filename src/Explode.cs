@@ -14,10 +14,10 @@ public class Explode : MonoBehaviour
     {
         audSource = gameObject.GetComponent<AudioSource>();
     }
-    void Start()
+    void OnEnable()
     {
-        // Start runs only on first activation, so a reused instance plays no sound. The sound key
-        // is always 10004.
+        // Runs on every activation, so a reused instance plays the sound too. The sound key is
+        // always 10004.
         Singleton<SoundManage>.Instance.playAudio(audSource, 10004.ToString(), 2);
     }
 
