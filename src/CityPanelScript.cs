@@ -122,7 +122,7 @@ public class CityPanelScript : GsUIForm {
             goText.SetActive(false);
             FreeOfCharge.SetActive(true);
         }
-        if(json.Contains("diamond"))
+        if(json.ContainsKey("diamond"))
         {
             Singleton<GsGameData>.Instance.player.diamond = (int)json["diamond"];
             Messenger.Broadcast("diamondNum");
@@ -271,7 +271,7 @@ public class CityPanelScript : GsUIForm {
             goText.SetActive(false);
             FreeOfCharge.SetActive(true);
         }
-        if (json.Contains("diamond"))
+        if (json.ContainsKey("diamond"))
         {
             Singleton<GsGameData>.Instance.player.diamond = (int)json["diamond"];
             Messenger.Broadcast("diamondNum");
@@ -393,12 +393,12 @@ public class CityPanelScript : GsUIForm {
         Singleton<GsGameData>.Instance.propArmData.Add(info.id, info);
         // Balances are overwritten with the server's values, not decremented locally. The
         // broadcast names must match their listeners exactly.
-        if (json.Contains("diamond"))
+        if (json.ContainsKey("diamond"))
         {
             Singleton<GsGameData>.Instance.player.diamond = (int)json["diamond"];
             Messenger.Broadcast("diamondNum");
         }
-        if (json.Contains("gold"))
+        if (json.ContainsKey("gold"))
         {
             Singleton<GsGameData>.Instance.player.gold = (int)json["gold"];
             Messenger.Broadcast("glodNum");
@@ -448,12 +448,12 @@ public class CityPanelScript : GsUIForm {
         }
         int boatId = (int)json["id"];
         Singleton<GsGameData>.Instance.propBoatData.Add(boatId);
-        if (json.Contains("diamond"))
+        if (json.ContainsKey("diamond"))
         {
             Singleton<GsGameData>.Instance.player.diamond = (int)json["diamond"];
             Messenger.Broadcast("diamondNum");
         }
-        if (json.Contains("gold"))
+        if (json.ContainsKey("gold"))
         {
             Singleton<GsGameData>.Instance.player.gold = (int)json["gold"];
             Messenger.Broadcast("glodNum");

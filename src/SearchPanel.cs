@@ -107,16 +107,16 @@ public class SearchPanel : GsUIForm
         {
             enemyFlag.sprite = Singleton<GsResourceManager>.Instance.IconFlags[(string)data["flag"]];
         }
-        if (data.Contains("hzhjnum"))
+        if (data.ContainsKey("hzhjnum"))
         {
             ShowNum((int)data["hzhjnum"]);
         }
-        if (data.Contains("scnum"))
+        if (data.ContainsKey("scnum"))
         {
             Singleton<GsGameData>.Instance.player.scnum = (int)data["scnum"];
         }
         // Revenge names its log entry; the battle result sends it back.
-        Singleton<GsGameData>.Instance.AttlogID = data.Contains("logid") ? (int)data["logid"] : 0;
+        Singleton<GsGameData>.Instance.AttlogID = data.ContainsKey("logid") ? (int)data["logid"] : 0;
         btn_attack.gameObject.SetActive(true);
     }
 
