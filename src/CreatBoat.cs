@@ -394,11 +394,9 @@ public class CreatBoat : Singleton<CreatBoat>
     }
     private int ExpandPrice()
     {
-        int price = 0;
         // Price = 20 × (Warehouse − 19). For example, 20 slots costs 20 diamonds and 25 slots
         // costs 120.
-        price = 10 * (Singleton<GsGameData>.Instance.player.Warehouse - 20 + 1) * 2;
-        return price;
+        return 10 * (Singleton<GsGameData>.Instance.player.Warehouse - 20 + 1) * 2;
     }
     /// <summary>
     /// This runs on the "extendarmsnum" message. The slot count is raised locally by one and then

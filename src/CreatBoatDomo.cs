@@ -184,7 +184,7 @@ public class CreatBoatDomo : MonoBehaviour
             // The boat is cleared before reading. If the file is empty, the boat stays empty and
             // the panel still closes.
             DoReset();
-            string data = Singleton<FileUtils>.Instance.LoadFile(text_input.text.ToString().Trim() + ".txt");
+            string data = Singleton<FileUtils>.Instance.LoadFile(text_input.text.Trim() + ".txt");
             if (data != string.Empty)
             {
                 JsonData termInfo = JsonMapper.ToObject(data);
@@ -205,14 +205,14 @@ public class CreatBoatDomo : MonoBehaviour
                     }
                     go.name = info.armid + "_" + info.level + "_" + info.code;
                     go.transform.SetParent(boat, false);
-                    go.transform.localPosition = new Vector3((float)info.x, (float)info.y, 0);
+                    go.transform.localPosition = new Vector3(info.x, info.y, 0);
                     // Restores the fields saved for type 1, with gravity off as for a placed part.
                     // Other types get position only.
                     if (info.type == 1)
                     {
                         go.GetComponent<Rigidbody2D>().gravityScale = 0;
-                        go.transform.Find("body").localEulerAngles = new Vector3(0, 0, (float)info.rotation);
-                        go.transform.Find("body").localScale = new Vector3((float)info.scale, 1, 1);
+                        go.transform.Find("body").localEulerAngles = new Vector3(0, 0, info.rotation);
+                        go.transform.Find("body").localScale = new Vector3(info.scale, 1, 1);
                         go.AddComponent<clickAugel>();
                     }
                     go.AddComponent<clickMove>();

@@ -193,12 +193,12 @@ public class GsCreateBoat : Singleton<GsCreateBoat>{
 
 			obj.name=info.armid+"_"+info.level+"_"+info.code;
 			obj.transform.SetParent(Boat,false);
-			obj.transform.localPosition=new Vector3((float)info.x,(float)info.y,0);
+			obj.transform.localPosition=new Vector3(info.x,info.y,0);
 			// Only type-1 arms are tracked and marked used. Other items stay untracked children of
 			// Boat.
 			if(info.type==1){
-				obj.transform.Find("body").localEulerAngles=new Vector3(0,0,(float)info.rotation);
-				obj.transform.Find("body").localScale=new Vector3((float)info.scale,1,1);
+				obj.transform.Find("body").localEulerAngles=new Vector3(0,0,info.rotation);
+				obj.transform.Find("body").localScale=new Vector3(info.scale,1,1);
 				obj.AddComponent<clickAugel>();
 				obj.AddComponent<clickMove>();
 				buildObjList.Add(info.code,obj);
@@ -427,7 +427,7 @@ public class GsCreateBoat : Singleton<GsCreateBoat>{
 	}
 	
 	private void OnAddGold(){
-		GameObject prefab=Singleton<UIManager>.Instance.CreateForm(UICanvas,"ExchangeMoney","Prefabs/UIForms/ExchangeMoney");
+		Singleton<UIManager>.Instance.CreateForm(UICanvas,"ExchangeMoney","Prefabs/UIForms/ExchangeMoney");
 	}
 	
 	public void ReFlushUI(){
@@ -435,7 +435,7 @@ public class GsCreateBoat : Singleton<GsCreateBoat>{
 	}
 	
 	public void onClickTitle(){
-		GameObject prefab=Singleton<UIManager>.Instance.CreateForm(UICanvas,"TitlePanel","Prefabs/UIForms/TitlePanel");
+		Singleton<UIManager>.Instance.CreateForm(UICanvas,"TitlePanel","Prefabs/UIForms/TitlePanel");
 	}
 	
 	void OnDestroy(){
