@@ -14,7 +14,7 @@ public class ArmInfo : GsUIForm {
 
     private PropInfo propInfo;
     private SoldierInfo soldierInfo;
-    private SoldierInfo soldInfo;
+    private SoldierInfo nextLevelInfo;
     private Image _icon;
     private Image _mood;
     private Image _quality;
@@ -48,7 +48,7 @@ public class ArmInfo : GsUIForm {
         _upPrice = myParentPanel.Find("arminfo/up_price/price").GetComponent<Text>();
         _eatPrice = myParentPanel.Find("arminfo/eat_price/price").GetComponent<Text>();
         btn_delete = myParentPanel.Find("arminfo/btn_delete").GetComponent<Button>();
-        btn_delete.onClick.AddListener(DnDelete);
+        btn_delete.onClick.AddListener(DoDelete);
         btn_eat = myParentPanel.Find("arminfo/btn_eat").GetComponent<Button>();
         btn_eat.onClick.AddListener(DoEat);
         btn_up = myParentPanel.Find("arminfo/btn_up").GetComponent<Button>();
@@ -79,7 +79,7 @@ public class ArmInfo : GsUIForm {
     /// 初始化小兵信息
     /// </summary>
     /// <param name="id"></param>
-    public void InitArm(int id, int IsStar = 0) {
+    public void InitArm(int id, int animStar = 0) {
         _currentID = id;
         propInfo = Singleton<GsGameData>.Instance.propArmData[id];
         soldierInfo = Singleton<GsGameData>.Instance.soldierCfg_1[propInfo.armid + "_" + propInfo.level];
@@ -89,7 +89,7 @@ public class ArmInfo : GsUIForm {
         setMood(propInfo.mood);
         // quality is 1-based, so quality 1 uses qualitys[0].
         _quality.sprite = qualitys[soldierInfo.quality - 1];
-        setLevel(propInfo.level, IsStar);
+        setLevel(propInfo.level, animStar);
         // The feeding cost fills mood up to 20. For example, moodprice 3 at mood 14 costs 3 * (20
         // - 14) = 18.
         _eatPrice.text = ((soldierInfo.moodprice) * (20 - propInfo.mood)).ToString();
@@ -103,12 +103,12 @@ public class ArmInfo : GsUIForm {
     /// 设置等级
     /// </summary>
     /// <param name="level"></param>
-    private void setLevel(int level, int IsStar) {
+    private void setLevel(int level, int animStar) {
         for (int i = 0; i < level; i++) {
             GameObject _Star = _level.Find("star_" + (i + 1) + "/star").gameObject;
             if (_Star != null) {
                 _Star.SetActive(true);
-                if (IsStar == i + 1) {
+                if (animStar == i + 1) {
                     _Star.GetComponent<Animation>().Play();
                 }
             }
@@ -137,7 +137,7 @@ public class ArmInfo : GsUIForm {
     }
 
     //当船员被解雇后执行
-    void DnDelete() {
+    void DoDelete() {
         // The soldier leaves local data when the box is confirmed, before the dismiss reply
         // arrives. OnCompleteDelete then closes the panel and refreshes the UI.
         Singleton<UIManager>.Instance.ShowMessageBox("解雇后【" + _name.text + "】将消失,是否解雇?", 0, (i) => {
@@ -239,8 +239,8 @@ public class ArmInfo : GsUIForm {
     /// </summary>
     /// <returns></returns>
     private int AdvancedPrice() {
-        soldInfo = Singleton<GsGameData>.Instance.soldierCfg_1[propInfo.armid + "_" + (propInfo.level + 1)];
-        return soldInfo.price;
+        nextLevelInfo = Singleton<GsGameData>.Instance.soldierCfg_1[propInfo.armid + "_" + (propInfo.level + 1)];
+        return nextLevelInfo.price;
     }
     /// <summary>
     /// 完成进阶消息后改变信息参数
@@ -292,7 +292,7 @@ public class ArmInfo : GsUIForm {
         #endregion
 
         Singleton<UIManager>.Instance.ShowMessage("进阶成功！", 0f, 0f);
-        // Passing the new level as IsStar plays the animation on the star just earned.
+        // Passing the new level as animStar plays the animation on the star just earned.
         InitArm(_currentID, Singleton<GsGameData>.Instance.propArmData[(int)json["id"]].level);
         Singleton<UIManager>.Instance.EndWaiting();
     }

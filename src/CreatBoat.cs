@@ -309,16 +309,16 @@ public class CreatBoat : Singleton<CreatBoat>
         Fragment.Clear();
         // Fragments are grouped by their exchange value. Each group becomes one item named by that
         // value, which OnClickFragment parses back to find the group.
-        foreach (Assets.Scripts.Game.Framework.FragmentInfo temp in Singleton<GsGameData>.Instance.DicFragment.Values)
+        foreach (FragmentInfo info in Singleton<GsGameData>.Instance.DicFragment.Values)
         {
-            if (!Fragment.ContainsKey(temp.exchange))
+            if (!Fragment.ContainsKey(info.exchange))
             {
-                Fragment.Add(temp.exchange, new List<int>());
-                Fragment[temp.exchange].Add(temp.id);
+                Fragment.Add(info.exchange, new List<int>());
+                Fragment[info.exchange].Add(info.id);
             }
             else
             {
-                Fragment[temp.exchange].Add(temp.id);
+                Fragment[info.exchange].Add(info.id);
             }
         }
 

@@ -47,7 +47,7 @@ public class CreatBoatDomo : MonoBehaviour
         // "armid_level_code" format the placed part takes.
         for (int i = 0; i < content.childCount; i++)
         {
-            EventTriggerListener.Get(content.GetChild(i).gameObject).onClick = onSelcet;
+            EventTriggerListener.Get(content.GetChild(i).gameObject).onClick = onSelect;
         }
     }
 
@@ -60,7 +60,7 @@ public class CreatBoatDomo : MonoBehaviour
     /// <summary>
     /// Spawns the part named by the icon's first name segment under the boat, at the cursor.
     /// </summary>
-    public void onSelcet(GameObject go)
+    public void onSelect(GameObject go)
     {
         string[] names = go.name.Split('_');
         obj = Instantiate(Resources.Load("Prefabs/arms/Arm_" + names[0])) as GameObject;
@@ -123,11 +123,11 @@ public class CreatBoatDomo : MonoBehaviour
         // The one confirm button is shared with DoLoad. Old listeners are removed so a click runs
         // only the current action.
         btn_saveOread.onClick.RemoveAllListeners();
-        btn_saveOread.onClick.AddListener(OnSvaeTolocal);
+        btn_saveOread.onClick.AddListener(OnSaveToLocal);
         btn_saveOread.transform.Find("Text").GetComponent<Text>().text = "保存";
     }
 
-    public void OnSvaeTolocal()
+    public void OnSaveToLocal()
     {
         // An empty name does nothing and leaves the panel open.
         if (text_input.text != string.Empty)
@@ -235,14 +235,14 @@ public class CreatBoatDomo : MonoBehaviour
             try
             {
                 // The level is parsed before the loop, so bad input renames no icon.
-                int str = int.Parse(text_level.text);
+                int level = int.Parse(text_level.text);
                 for (int i = 0; i < content.childCount; i++)
                 {
                     string[] names = content.GetChild(i).gameObject.name.Split('_');
                     // Replaces only the level segment, so parts placed afterwards carry the new
                     // level.
-                    content.GetChild(i).gameObject.name = names[0] + "_" + str + "_" + names[2];
-                    content.GetChild(i).GetComponent<ArmIcon>().setLevel(str);
+                    content.GetChild(i).gameObject.name = names[0] + "_" + level + "_" + names[2];
+                    content.GetChild(i).GetComponent<ArmIcon>().setLevel(level);
                 }
                 levelPanel.gameObject.SetActive(false);
             }

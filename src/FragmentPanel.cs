@@ -141,19 +141,19 @@ public class FragmentPanel : GsUIForm
             {
                 if (Singleton<GsGameData>.Instance.ListFragment[fragList[i]] <= 0)
                 {
-                    EventTriggerListener temp = images[i].GetComponent<EventTriggerListener>();
-                    if (temp != null)
+                    EventTriggerListener listener = images[i].GetComponent<EventTriggerListener>();
+                    if (listener != null)
                     {
-                        Destroy(temp);
+                        Destroy(listener);
                     }
                 }
             }
             else
             {
-                EventTriggerListener temp = images[i].GetComponent<EventTriggerListener>();
-                if (temp != null)
+                EventTriggerListener listener = images[i].GetComponent<EventTriggerListener>();
+                if (listener != null)
                 {
-                    Destroy(temp);
+                    Destroy(listener);
                 }
             }
         }
@@ -206,19 +206,18 @@ public class FragmentPanel : GsUIForm
         //武器
         if (data.Contains("soldier"))
         {
-            PropInfo temp;
-            temp = JsonUtility.FromJson<PropInfo>(json["soldier"].ToJson());
+            PropInfo soldier = JsonUtility.FromJson<PropInfo>(json["soldier"].ToJson());
             // Type and name come from soldierCfg_1, keyed as armid_level; for example, armid 9002
             // at level 1 looks up "9002_1".
-            temp.type = Singleton<GsGameData>.Instance.soldierCfg_1[temp.armid + "_" + temp.level].soldierType;
-            Singleton<GsGameData>.Instance.propArmData.Add(temp.id, temp);
-            Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.soldierCfg_1[temp.armid + "_" + temp.level].name + "X1");
+            soldier.type = Singleton<GsGameData>.Instance.soldierCfg_1[soldier.armid + "_" + soldier.level].soldierType;
+            Singleton<GsGameData>.Instance.propArmData.Add(soldier.id, soldier);
+            Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.soldierCfg_1[soldier.armid + "_" + soldier.level].name + "X1");
             // Only these two armid values play a reveal; other units only get the message.
-            if (temp.armid == 9002)
+            if (soldier.armid == 9002)
             {
                 StartCoroutine(Hide(kongxi, IconList[2], 1.5f));
             }
-            if (temp.armid == 9003)
+            if (soldier.armid == 9003)
             {
                 StartCoroutine(Hide(wushi, IconList[3], 1.5f));
             }
@@ -256,15 +255,15 @@ public class FragmentPanel : GsUIForm
     /// </summary>
     private bool IsExchange()
     {
-        int temp = 0;
+        int owned = 0;
         for (int i = 0; i < fragList.Count; i++)
         {
             if (Singleton<GsGameData>.Instance.ListFragment.ContainsKey(fragList[i]) && Singleton<GsGameData>.Instance.ListFragment[fragList[i]] > 0)
             {
-                temp++;
+                owned++;
             }
         }
-        if (temp >= fragList.Count)
+        if (owned >= fragList.Count)
         {
             return true;
         }

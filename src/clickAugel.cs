@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using UnityEngine.UI;
 public class clickAugel : MonoBehaviour {
 	float _clickTime=0;
@@ -79,9 +78,9 @@ public class clickAugel : MonoBehaviour {
 			float _height = Screen.height;
 			// Scales screen pixels to a 1080-high canvas. For example, a 720-high screen gives
 			// 1.5.
-			float _rotinShi = Convert.ToSingle(1080 / _height);
+			float _ratio = 1080 / _height;
 			Vector3 curScreenSpace = Camera.main.WorldToScreenPoint (transform.position);
-			arrow.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (curScreenSpace.x * _rotinShi, curScreenSpace.y * _rotinShi, 0);
+			arrow.GetComponent<RectTransform> ().anchoredPosition = new Vector3 (curScreenSpace.x * _ratio, curScreenSpace.y * _ratio, 0);
 		}
 
 	}
