@@ -42,7 +42,7 @@ public class GsCreateBoat : Singleton<GsCreateBoat>{
 	public Button btn_AkeyToEat;
 	public Button goldAdd;
 	public GameObject quickEat;
-	public int eatTtpe;
+	public int eatType;
 	public Image TitleIcon;
 	public GameObject goPrompt;
 	
@@ -388,9 +388,9 @@ public class GsCreateBoat : Singleton<GsCreateBoat>{
 	
 	public void OnCompleteEat(JsonData json){
 		Singleton<UIManager>.Instance.EndWaiting();
-		// eatTtpe 1 feeds the arms on the boat; any other value feeds every arm not on the boat.
+		// eatType 1 feeds the arms on the boat; any other value feeds every arm not on the boat.
 		// Mood is set to 20 locally, and gold is taken from the reply.
-		if(eatTtpe==1){
+		if(eatType==1){
 			Singleton<UIManager>.Instance.ShowMessage("全船小兵心情愉悦",0,0);
 			foreach(int code in buildObjList.Keys){
 				PropInfo p=Singleton<GsGameData>.Instance.propArmData[code];

@@ -182,13 +182,13 @@ public class OnekeyEat : Singleton<OnekeyEat>
     public void OnClickBoatEat()
     {
         quickEat(1, BoatIds);
-        // eatTtpe is set after quickEat returns, including when a check made it return early.
-        Singleton<GsCreateBoat>.Instance.eatTtpe = 1;
+        // eatType is set after quickEat returns, including when a check made it return early.
+        Singleton<GsCreateBoat>.Instance.eatType = 1;
     }
 
     public void OnClickBarracksEat()
     {
         quickEat(2, BarracksIds);
-        Singleton<GsCreateBoat>.Instance.eatTtpe = 2;
+        Singleton<GsCreateBoat>.Instance.eatType = 2;
     }
 }
