@@ -166,8 +166,8 @@ public class GsLogin : Singleton<GsLogin>
         Singleton<GsGameData>.Instance.player.hzhjnum = (int)json["hzhjnum"];
         Singleton<GsGameData>.Instance.strGuideid = (string)json["guideids"];
         Singleton<GsGameData>.Instance.lasttime = (int)json["lasttime"];
-        string abd = (string)json["warState"];
-        string[] warStateData = abd.Split(',');
+        string warState = (string)json["warState"];
+        string[] warStateData = warState.Split(',');
         Singleton<GsGameData>.Instance.PVPCount = warStateData[0];
         Singleton<GsGameData>.Instance.IsCampWin = int.Parse(warStateData[1]);
 
@@ -187,8 +187,8 @@ public class GsLogin : Singleton<GsLogin>
         for (int i = 0; i < json["mzlist"].Count; i++)
         {
             var girl = JsonUtility.FromJson<GirlInfo>(json["mzlist"][i].ToJson());
-            var str1 = json["mzlist"][i].ToJson();
-            if (str1.Contains("state"))
+            var strjson = json["mzlist"][i].ToJson();
+            if (strjson.Contains("state"))
             {
                 girl.state = JsonUtility.FromJson<GirlState>(json["mzlist"][i]["state"].ToJson());
             }
