@@ -152,10 +152,10 @@ public class GsLogo : MonoBehaviour
         time -= Time.deltaTime;
         if (time <= 0)
         {
-            int rndTime = Random.Range(1, 8);
-            float t = Random.Range(0.5f, 2f);
-            Count += rndTime;
-            time = t;
+            int rndStep = Random.Range(1, 8);
+            float rndTime = Random.Range(0.5f, 2f);
+            Count += rndStep;
+            time = rndTime;
             if (!IsLoad)
             {
                 if (Count >= 87f)
