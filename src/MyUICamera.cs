@@ -17,8 +17,8 @@ public class MyUICamera : MonoBehaviour {
 		}
 
 		Camera cb = GetComponent<Camera>();
-		float rotianShiB=Convert.ToSingle(tempHeight / 1080.0f);
-		cb.aspect *= rotianShiB;
+		float scale=tempHeight / 1080.0f;
+		cb.aspect *= scale;
 		Debug.Log("分辨率:"+height +"  "+ width);
 	}
 	void Update () {
