@@ -96,8 +96,7 @@ public class FileUtils : Singleton<FileUtils> {
            // A missing file and an empty file both give an empty string.
            return string.Empty ;
         }
-        StreamReader sr = null;
-        sr = t.OpenText();
+        StreamReader sr = t.OpenText();
         string s = sr.ReadToEnd();
         sr.Close();
         sr.Dispose();
@@ -114,14 +113,11 @@ public class FileUtils : Singleton<FileUtils> {
         if (!t.Exists)
         {
 
-            TextAsset configData = new TextAsset();
-            configData = (TextAsset)Resources.Load(name);
-            string s1 = configData.ToString();
-            return s1;          
+            TextAsset configData = (TextAsset)Resources.Load(name);
+            return configData.ToString();
       
         }
-        StreamReader sr = null;
-        sr = t.OpenText();
+        StreamReader sr = t.OpenText();
         string s = sr.ReadToEnd();
         sr.Close();
         sr.Dispose();
