@@ -26,13 +26,13 @@ public class ConstituencyPanel : GsUIForm
     {
         // The grid is cleared first, so repeated Init calls do not stack duplicate entries.
         Singleton<ToolCode>.Instance.GridClear(parent.transform);
-        foreach (Assets.Scripts.Game.Framework.ServerInfo temp in Singleton<GsGameData>.Instance.dicServerInfo.Values)
+        foreach (Assets.Scripts.Game.Framework.ServerInfo info in Singleton<GsGameData>.Instance.dicServerInfo.Values)
         {
             Constituencyitem constituencyitem = Instantiate(prefabs);
 
             if (constituencyitem != null)
             {
-                constituencyitem.Init(temp);
+                constituencyitem.Init(info);
                 constituencyitem.gameObject.SetActive(true);
                 constituencyitem.transform.SetParent(parent.transform, false);
             }

@@ -126,9 +126,9 @@ public class IPoolObject : Singleton<IPoolObject>
         var ef_guide = transform.Find("ef_guide");
         if (ef_guide == null)
         {
-            var CampBoxPrefab = Instantiate(Resources.Load("Prefabs/ef_guide")) as GameObject;
-            CampBoxPrefab.name = "ef_guide";
-            CampBoxPrefab.transform.SetParent(transform, false);
+            var guideEffect = Instantiate(Resources.Load("Prefabs/ef_guide")) as GameObject;
+            guideEffect.name = "ef_guide";
+            guideEffect.transform.SetParent(transform, false);
         }
         else {
             ef_guide.gameObject.SetActive(true);
