@@ -137,7 +137,7 @@ public class GsGameNet :Singleton<GsGameNet> {
     public void GetConfigData(string tbname, Hashtable table)
     {
         // Same signing and preconditions as GetConfigDataVersion; the reply is handled by
-        // GetCfgRequest2.
+        // GetCfgRequest.
         if (!CheckNet())
         {
             return;
@@ -163,14 +163,14 @@ public class GsGameNet :Singleton<GsGameNet> {
         _form.AddField("sign", _sign);
         // tbname only picks how the reply is handled; every table is fetched from the "config"
         // endpoint, with its name in the "table" field set by SendConfig.
-        StartCoroutine(GetCfgRequest2(tbname, _form));
+        StartCoroutine(GetCfgRequest(tbname, _form));
     }
 
     /// <summary>
     /// Downloads one configuration table and caches it. A transport error or a non-zero errorno
     /// leaves the table uncached and uncounted, so onLoadCfg is not reached.
     /// </summary>
-    private IEnumerator GetCfgRequest2(string tbname, WWWForm form)
+    private IEnumerator GetCfgRequest(string tbname, WWWForm form)
     {
         Debug.Log("下载数据");
         WWW www = new WWW(Singleton<GsGameData>.Instance.postUrl + "config", form);
