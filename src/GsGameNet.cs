@@ -481,10 +481,10 @@ public class GsGameNet :Singleton<GsGameNet> {
                             Messenger.Broadcast<LitJson.JsonData>("getinfo", json["data"]);
                             break;
                         case "moveto":
-                            string Mstr = json.ToJson();
+                            string reply = json.ToJson();
                             // Same kind of substring test: "data" anywhere in the reply triggers
                             // the broadcast. EndWaiting runs either way.
-                            if (Mstr.Contains("data"))
+                            if (reply.Contains("data"))
                             {
                                 Messenger.Broadcast<LitJson.JsonData>("moveto", json["data"]);
                             }
@@ -527,14 +527,10 @@ public class GsGameNet :Singleton<GsGameNet> {
                                         // GameObject.Find sees only active objects and returns
                                         // null otherwise, so these four markers must exist and be
                                         // active or SetActive throws.
-                                        GameObject obj = GameObject.Find("50,51/ef_guide");
-                                        obj.SetActive(false);
-                                        GameObject obj2 = GameObject.Find("50,49/ef_guide");
-                                        obj2.SetActive(false);
-                                        GameObject obj3 = GameObject.Find("49,50/ef_guide");
-                                        obj3.SetActive(false);
-                                        GameObject obj4 = GameObject.Find("51,50/ef_guide");
-                                        obj4.SetActive(false);
+                                        GameObject.Find("50,51/ef_guide").SetActive(false);
+                                        GameObject.Find("50,49/ef_guide").SetActive(false);
+                                        GameObject.Find("49,50/ef_guide").SetActive(false);
+                                        GameObject.Find("51,50/ef_guide").SetActive(false);
                                     }
                                 }else{
                                     Singleton<UIManager>.Instance.CloseForm("GuidePanel");	
@@ -543,14 +539,10 @@ public class GsGameNet :Singleton<GsGameNet> {
                                 Singleton<UIManager>.Instance.CloseForm("GuidePanel");	
 
                                 // Same four markers, with the same precondition.
-                                GameObject obj = GameObject.Find("50,51/ef_guide");
-                                obj.SetActive(false);
-                                GameObject obj2 = GameObject.Find("50,49/ef_guide");
-                                obj2.SetActive(false);
-                                GameObject obj3 = GameObject.Find("49,50/ef_guide");
-                                obj3.SetActive(false);
-                                GameObject obj4 = GameObject.Find("51,50/ef_guide");
-                                obj4.SetActive(false);
+                                GameObject.Find("50,51/ef_guide").SetActive(false);
+                                GameObject.Find("50,49/ef_guide").SetActive(false);
+                                GameObject.Find("49,50/ef_guide").SetActive(false);
+                                GameObject.Find("51,50/ef_guide").SetActive(false);
                             }
 
                             Singleton<UIManager>.Instance.EndWaiting();
@@ -661,16 +653,15 @@ public class GsGameNet :Singleton<GsGameNet> {
 
         MemoryStream output = new MemoryStream();
 
-        int one = 0;
+        int count = 0;
 
         byte[] buff = new byte[4096];
 
-        while ((one = input.Read(buff, 0, buff.Length)) != 0)
+        while ((count = input.Read(buff, 0, buff.Length)) != 0)
         {
-            output.Write(buff, 0, one);
+            output.Write(buff, 0, count);
         }
-        byte[] mydoudle = output.ToArray();
-        return Encoding.UTF8.GetString(mydoudle);
+        return Encoding.UTF8.GetString(output.ToArray());
     }
 
     //清除数组 
@@ -697,7 +688,7 @@ public class GsGameNet :Singleton<GsGameNet> {
         // changed table is cached, so it never records versions of tables that were not saved.
         JsData.Clear();
         JsData = json;
-        string table = string.Empty;
+        string tbname = string.Empty;
         string value = string.Empty;
 
         LitJson.JsonData serverlist = json ["serverlist"];
@@ -711,20 +702,20 @@ public class GsGameNet :Singleton<GsGameNet> {
         LitJson.JsonData jsdata = json ["configversion"];
         for (int i = 0; i < jsdata.Count; i++)
         {
-            table = (string)jsdata[i]["table"];
+            tbname = (string)jsdata[i]["table"];
             value = (string)jsdata[i]["value"];
             // A table is queued when it is missing locally or its version string differs; the
             // comparison is exact, so "1.0" and "1" count as different.
-            if (Singleton<GsGameData>.Instance.configCfgMap.ContainsKey(table))
+            if (Singleton<GsGameData>.Instance.configCfgMap.ContainsKey(tbname))
             {
-                if (Singleton<GsGameData>.Instance.configCfgMap[table].value != value)
+                if (Singleton<GsGameData>.Instance.configCfgMap[tbname].value != value)
                 {
-                    Singleton<GsGameData>.Instance.strConfig.Add(table);
+                    Singleton<GsGameData>.Instance.strConfig.Add(tbname);
                 }
             }
             else
             {
-                Singleton<GsGameData>.Instance.strConfig.Add(table);
+                Singleton<GsGameData>.Instance.strConfig.Add(tbname);
             }
         }
 
