@@ -137,12 +137,12 @@ public class IPoolObject : Singleton<IPoolObject>
     }
     private void CampShow(int x, int y)
     {
-        string lr = x + "," + y;
-        if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(lr))
+        string pos = x + "," + y;
+        if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(pos))
         {
-            if (Singleton<GsGameData>.Instance.openMapList.Contains(lr))
+            if (Singleton<GsGameData>.Instance.openMapList.Contains(pos))
             {
-                holdtime = int.Parse(Singleton<GsGameData>.Instance.PirateCamp[lr]);
+                holdtime = int.Parse(Singleton<GsGameData>.Instance.PirateCamp[pos]);
                 if ((Singleton<ToolCode>.Instance.ConvertDateTimeInt(System.DateTime.Now) - holdtime) < 10800)
                     Fog.SetActive(true);
                 else
@@ -155,32 +155,32 @@ public class IPoolObject : Singleton<IPoolObject>
             up.sprite = red;
             down.sprite = red;
 
-            lr = (x + 1) + "," + (y);
-            if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(lr))
+            pos = (x + 1) + "," + (y);
+            if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(pos))
                 right.gameObject.SetActive(false);
             else
                 right.gameObject.SetActive(true);
-            lr = (x) + "," + (y + 1);
-            if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(lr))
+            pos = (x) + "," + (y + 1);
+            if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(pos))
                 up.gameObject.SetActive(false);
             else
                 up.gameObject.SetActive(true);
-            lr = (x - 1) + "," + (y);
-            if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(lr))
+            pos = (x - 1) + "," + (y);
+            if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(pos))
                 left.gameObject.SetActive(false);
             else
                 left.gameObject.SetActive(true);
-            lr = (x) + "," + (y - 1);
-            if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(lr))
+            pos = (x) + "," + (y - 1);
+            if (Singleton<GsGameData>.Instance.PirateCamp.ContainsKey(pos))
                 down.gameObject.SetActive(false);
             else
                 down.gameObject.SetActive(true);
         }
-        else if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(lr))
+        else if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(pos))
         {
-            if (Singleton<GsGameData>.Instance.openMapList.Contains(lr))
+            if (Singleton<GsGameData>.Instance.openMapList.Contains(pos))
             {
-                holdtime = int.Parse(Singleton<GsGameData>.Instance.NavalCamp[lr]);
+                holdtime = int.Parse(Singleton<GsGameData>.Instance.NavalCamp[pos]);
                 if ((Singleton<ToolCode>.Instance.ConvertDateTimeInt(System.DateTime.Now) - holdtime) < 10800)
                     Fog.SetActive(true);
                 else
@@ -191,23 +191,23 @@ public class IPoolObject : Singleton<IPoolObject>
             left.sprite = blue;
             up.sprite = blue;
             down.sprite = blue;
-            lr = (x + 1) + "," + (y);
-            if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(lr))
+            pos = (x + 1) + "," + (y);
+            if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(pos))
                 right.gameObject.SetActive(false);
             else
                 right.gameObject.SetActive(true);
-            lr = (x) + "," + (y + 1);
-            if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(lr))
+            pos = (x) + "," + (y + 1);
+            if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(pos))
                 up.gameObject.SetActive(false);
             else
                 up.gameObject.SetActive(true);
-            lr = (x - 1) + "," + (y);
-            if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(lr))
+            pos = (x - 1) + "," + (y);
+            if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(pos))
                 left.gameObject.SetActive(false);
             else
                 left.gameObject.SetActive(true);
-            lr = (x) + "," + (y - 1);
-            if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(lr))
+            pos = (x) + "," + (y - 1);
+            if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(pos))
                 down.gameObject.SetActive(false);
             else
                 down.gameObject.SetActive(true);
