@@ -181,10 +181,10 @@ public class Config : Singleton<Config>
         }
 
         int type;
-        string[] falg = face.Split('_');
+        string[] flag = face.Split('_');
         // Only the text before the first underscore counts. "navyflag_3" is side 1, anything else
         // side 2.
-        if (falg[0] == "navyflag")
+        if (flag[0] == "navyflag")
         {
             type = 1;
         }
