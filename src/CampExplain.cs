@@ -134,7 +134,6 @@ public class CampExplain : GsUIForm {
             Singleton<UIManager>.Instance.ShowMessage("阵营胜利才可领取!");
             return;
         }
-        string[] PVPINfo = Singleton<GsGameData>.Instance.PVPCount.Split('/');
         Hashtable tb = new Hashtable();
         tb.Add("x", "-1");
         tb.Add("y", "-1");

@@ -766,7 +766,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
                 holdtime = int.Parse(Singleton<GsGameData>.Instance.PirateCamp[StrPos]);
                 // A tile taken less than 3*60*60 = 10800 ago (three hours counted in seconds)
                 // shows the smoke message. The two camps are checked separately.
-                if ((int)Singleton<ToolCode>.Instance.ConvertDateTimeInt(System.DateTime.Now) - holdtime < 3 * 60 * 60)
+                if (Singleton<ToolCode>.Instance.ConvertDateTimeInt(System.DateTime.Now) - holdtime < 3 * 60 * 60)
                 {
                     Singleton<UIManager>.Instance.ShowMessage("前方硝烟弥漫，看起来这里刚刚发生了一场大战，什么都看不见", 0, 0);
                 }
@@ -774,7 +774,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
             if (Singleton<GsGameData>.Instance.NavalCamp.ContainsKey(StrPos))
             {
                 holdtime = int.Parse(Singleton<GsGameData>.Instance.NavalCamp[StrPos]);
-                if ((int)Singleton<ToolCode>.Instance.ConvertDateTimeInt(System.DateTime.Now) - holdtime < 3 * 60 * 60)
+                if (Singleton<ToolCode>.Instance.ConvertDateTimeInt(System.DateTime.Now) - holdtime < 3 * 60 * 60)
                 {
                     Singleton<UIManager>.Instance.ShowMessage("前方硝烟弥漫，看起来这里刚刚发生了一场大战，什么都看不见", 0, 0);
                 }
@@ -1053,7 +1053,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
     //点击完成度按钮
     public void OnClickCompletionDegree()
     {
-        GameObject obj = Singleton<UIManager>.Instance.CreateForm(UICanvas, "CompletionDegree", "Prefabs/UIForms/CompletionDegree");
+        Singleton<UIManager>.Instance.CreateForm(UICanvas, "CompletionDegree", "Prefabs/UIForms/CompletionDegree");
     }
 
     //判断特效
@@ -1205,7 +1205,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
     //小地图按钮打开
     public void OnClickPos()
     {
-        GameObject obj = Singleton<UIManager>.Instance.CreateForm(_uipanel, "PosPanel", "Prefabs/UIForms/PosPanel");
+        Singleton<UIManager>.Instance.CreateForm(_uipanel, "PosPanel", "Prefabs/UIForms/PosPanel");
     }
     //第二次进入寻路 计算路径
     private void PosInit()
@@ -1315,7 +1315,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
     //点击称号按钮
     public void onClickTitle()
     {
-        GameObject go =Singleton<UIManager>.Instance.CreateForm(UICanvas, "TitlePanel", "Prefabs/UIForms/TitlePanel");
+        Singleton<UIManager>.Instance.CreateForm(UICanvas, "TitlePanel", "Prefabs/UIForms/TitlePanel");
     }
     //领取宝箱
     public void ReceiveGift(int x, int y)
@@ -1463,7 +1463,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
     }
     public void OnClickOccupyRule()
     {
-        GameObject obj = Singleton<UIManager>.Instance.CreateForm(UICanvas, "OccupyRule", "Prefabs/UIForms/OccupyRule");
+        Singleton<UIManager>.Instance.CreateForm(UICanvas, "OccupyRule", "Prefabs/UIForms/OccupyRule");
     }
 
     private void CurrPos()
@@ -1480,7 +1480,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
         Transform tr = content.Find(str);
         if (tr != null)
         {             
-            if ((int)Singleton<ToolCode>.Instance.ConvertDateTimeInt(System.DateTime.Now) - time < 3 * 60 * 60)
+            if (Singleton<ToolCode>.Instance.ConvertDateTimeInt(System.DateTime.Now) - time < 3 * 60 * 60)
             {
                 tr.GetComponent<IPoolObject>().ShowIcon(type);
             }

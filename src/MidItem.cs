@@ -64,7 +64,7 @@ public class MidItem : MonoBehaviour {
             table.Add("logid", logID.ToString());
             Singleton<GsGameNet>.Instance.GetGameData("findformationbyuid", table);
             midpanel.SetActive(false);
-            GameObject uiform = Singleton<UIManager>.Instance.CreateForm(_uipanel, "SearchPanel", "Prefabs/UIForms/SearchPanel");
+            Singleton<UIManager>.Instance.CreateForm(_uipanel, "SearchPanel", "Prefabs/UIForms/SearchPanel");
         }, null);
     }
 
