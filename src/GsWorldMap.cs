@@ -719,9 +719,9 @@ public class GsWorldMap : Singleton<GsWorldMap> {
     }
 
     //航行回调
-    private void OnCompleteGo(Point attackPoint, Point point = null, bool attack = false)
+    private void OnCompleteGo(Point point, Point attackPoint = null, bool attack = false)
     {
-        // attackPoint is where the boat stopped; point is the tile to act on. point is
+        // point is where the boat stopped; attackPoint is the tile to act on. attackPoint is
         // dereferenced below, so every caller passes it even though it defaults to null.
         Singleton<GsGameData>.Instance.nBoat = 0;//通用航船 初始化
         Singleton<GsGameData>.Instance.IsSail = true;
@@ -733,23 +733,23 @@ public class GsWorldMap : Singleton<GsWorldMap> {
         // Both positions are wrapped to 0..100 for the server and the stored player position.
         // currPoint keeps the unwrapped stop so the boat's transform and later paths stay
         // continuous.
-        int x = attackPoint.x;
-        int y = attackPoint.y;
+        int x = point.x;
+        int y = point.y;
         x %= 101;
         y %= 101;
         x = x >= 0 ? x : x + 101;
         y = y >= 0 ? y : y + 101;
         FingerBox(x, y);
-        posx = point.x;//发送的航行位置
-        posy = point.y;
+        posx = attackPoint.x;//发送的航行位置
+        posy = attackPoint.y;
         posx = posx % 101;
         posy = posy % 101;
         posx = posx >= 0 ? posx : posx + 101;
         posy = posy >= 0 ? posy : posy + 101;
         cuurentPoint.x = x;//屏幕跟随
         cuurentPoint.y = y;
-        currPoint.x = attackPoint.x;//船的 存储值
-        currPoint.y = attackPoint.y;
+        currPoint.x = point.x;//船的 存储值
+        currPoint.y = point.y;
         Singleton<GsGameData>.Instance.player.posx = x;//玩家存储 原始存储值
         Singleton<GsGameData>.Instance.player.posy = y;
         // attPoint keeps the wrapped target for OnCompleteMoveto and OnCompleteGetWarInfo, which
