@@ -633,8 +633,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
            
         }
         // dic is non-empty here, so First() always has an element.
-        Point p = dic.Keys.Select(i => new { i, j = dic[i] }).OrderBy(i => i.j).First().i;
-        return p;
+        return dic.Keys.Select(i => new { i, j = dic[i] }).OrderBy(i => i.j).First().i;
     }
     /// <summary>
     /// Sails the boat to point. attackPoint and attack pass through to OnCompleteGo, which explores
@@ -1437,8 +1436,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
         {
             return new Vector3(-1, -1, -1);
         }
-        Vector3 p = dic.Keys.Select(i => new { i, j = dic[i] }).OrderBy(i => i.j).First().i;
-        return p;
+        return dic.Keys.Select(i => new { i, j = dic[i] }).OrderBy(i => i.j).First().i;
     }
 
 
