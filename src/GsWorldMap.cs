@@ -168,7 +168,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
         _gold.text = Singleton<GsGameData>.Instance.player.gold.ToString();
         _diamond.text = Singleton<GsGameData>.Instance.player.diamond.ToString();
 
-        attack(); //取出战斗船
+        GetAttackFormation(); //取出战斗船
         Singleton<ToolCode>.Instance.SeaCompletionDegree();
         SpecialEffects();
         //进度条
@@ -328,7 +328,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
         
     }
 
-    private void attack()
+    private void GetAttackFormation()
     {
         table.Clear();
         table.Add("type", "attack");
