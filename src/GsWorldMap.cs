@@ -1399,8 +1399,8 @@ public class GsWorldMap : Singleton<GsWorldMap> {
             for (int j = 0; j < json["giftsmaps"].Count; j++)
             {
                 string itm = json["giftsmaps"][j].ToString();
-                string[] arrar = itm.Split(',');
-                if (arrar[0] != "-1" && arrar[1] != "-1")
+                string[] array = itm.Split(',');
+                if (array[0] != "-1" && array[1] != "-1")
                 {
                     Singleton<GsGameData>.Instance.BoxGiftList.Add(itm);
                 }
