@@ -34,7 +34,7 @@ public class MessageBoard : MonoBehaviour {
     private float TimeCD = 30f;                              //发言间隔
     private bool IsSendOut = true;
 
-    JsonData date = new JsonData();
+    JsonData messages = new JsonData();
 
     void Awake()
     {
@@ -128,9 +128,9 @@ public class MessageBoard : MonoBehaviour {
 
             // Each row sits below the one before it by that row's nickname height + 50 and message
             // height + 50. Example: nickname 30 and message 40 move the next row down by 170.
-            Transform parent = content.GetChild((i - 1));
-            Height -= parent.GetComponent<Text>().preferredHeight + 50;
-            Height -= parent.GetChild(0).GetChild(0).GetComponent<Text>().preferredHeight + 50;
+            Transform previous = content.GetChild(i - 1);
+            Height -= previous.GetComponent<Text>().preferredHeight + 50;
+            Height -= previous.GetChild(0).GetChild(0).GetComponent<Text>().preferredHeight + 50;
 
             if(info.integral>=0)                                //是海军
             {
@@ -184,9 +184,9 @@ public class MessageBoard : MonoBehaviour {
         float tempheight = 0;
         for (int i = 0; i < content.childCount; i++)
         {
-            Transform parent = content.GetChild((i));
-            tempheight += parent.GetComponent<Text>().preferredHeight + 50;
-            tempheight += parent.GetChild(0).GetChild(0).GetComponent<Text>().preferredHeight + 50;
+            Transform row = content.GetChild(i);
+            tempheight += row.GetComponent<Text>().preferredHeight + 50;
+            tempheight += row.GetChild(0).GetChild(0).GetComponent<Text>().preferredHeight + 50;
         }
 
         content.GetComponent<RectTransform>().sizeDelta = new Vector2(590, tempheight+70f);
@@ -247,7 +247,7 @@ public class MessageBoard : MonoBehaviour {
         input.text = string.Empty;
         Singleton<UIManager>.Instance.EndWaiting();
         gridClear(content);
-        date = json;
+        messages = json;
 
         // The delay lets the rows destroyed above leave the hierarchy, so InitInfo's GetChild(i -
         // 1) only sees new rows.
@@ -256,6 +256,6 @@ public class MessageBoard : MonoBehaviour {
 
     void ShowInfo()
     {
-        InitInfo(date);
+        InitInfo(messages);
     }
 }
