@@ -184,21 +184,18 @@ public class PosPanel : GsUIForm
     {
         // The coordinates checked at the confirm are sent, whatever the fields hold when the delay
         // ends.
-        int tempX = moveX;
-        int tempY = moveY;
-
         Hashtable table = new Hashtable();
         table.Clear();
-        table.Add("posx", tempX.ToString());
-        table.Add("posy", tempY.ToString());
+        table.Add("posx", moveX.ToString());
+        table.Add("posy", moveY.ToString());
         table.Add("goto","1");
         Singleton<GsGameNet>.Instance.GetGameData("moveto", table);
         Singleton<UIManager>.Instance.CloseForm(name);
 
         // The world map target is set and CompleteMovePos is called right after sending, without
         // waiting for the "moveto" reply.
-        Singleton<GsWorldMap>.Instance.GetPosx = tempX;
-        Singleton<GsWorldMap>.Instance.GetPosy = tempY;
+        Singleton<GsWorldMap>.Instance.GetPosx = moveX;
+        Singleton<GsWorldMap>.Instance.GetPosy = moveY;
 
         Singleton<GsWorldMap>.Instance.CompleteMovePos();
     }
