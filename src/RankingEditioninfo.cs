@@ -20,7 +20,7 @@ public class RankingEditioninfo : MonoBehaviour
     /// 初始化信息
     /// </summary>
     /// <param name="json"></param>
-    public void InitInfo(JsonData json,int num)
+    public void InitInfo(JsonData json,int index)
     {
         // A rank of 0 means unranked: only text_rangk is shown, and teRanking stays as the prefab
         // has it.
@@ -37,7 +37,7 @@ public class RankingEditioninfo : MonoBehaviour
 
         // Even rows get the yellow stripe. The player's own row, matched by nickname, is red on
         // any row, and other odd rows get no background.
-        if (num % 2 == 0)                            //背景颜色
+        if (index % 2 == 0)                            //背景颜色
         {
             if ((string)json["nickname"] == Singleton<GsGameData>.Instance.player.nickname)
             {
