@@ -901,17 +901,17 @@ public class GsWorldMap : Singleton<GsWorldMap> {
                         Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.DicFragment[(int)json["data"]["fragmentid"]].title + "X" + num + "，今日奇遇次数：" + Singleton<GsGameData>.Instance.player.eventnum,0,0);
                 }
                 break;
-            case 1:
+            case (int)GoodsType.Arm:
                 PropInfo prop_soldier = JsonUtility.FromJson<PropInfo>(json["soldier"].ToJson());
                 prop_soldier.type =Singleton<GsGameData>.Instance.soldierCfg_1[prop_soldier.armid + "_" + prop_soldier.level].soldierType;
                 // Add throws if the soldier id is already held.
                 Singleton<GsGameData>.Instance.propArmData.Add(prop_soldier.id, prop_soldier);
                 Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.soldierCfg_1[prop_soldier.armid + "_" + prop_soldier.level].name + "X1", 0, 0);
                 break;
-            case 2:
+            case (int)GoodsType.Diamond:
                 GoldAndDiamondPrompt(goodstype, ico, num);
                 break;
-            case 3:
+            case (int)GoodsType.Gold:
                 GoldAndDiamondPrompt(goodstype,ico,num);
                 break;
             case 4:
@@ -945,12 +945,12 @@ public class GsWorldMap : Singleton<GsWorldMap> {
     private void GoldAndDiamondPrompt(int type,string ico,int num) {
         // type 2 is diamonds and 3 is gold. A num below zero is a loss, shown as "-" with its
         // absolute value: -30 reads "-30" and lowers the balance by 30.
-        string str = (type == 2) ? "钻石" : "金币";
-        if (type == 2)
+        string str = (type == (int)GoodsType.Diamond) ? "钻石" : "金币";
+        if (type == (int)GoodsType.Diamond)
         {
             Singleton<GsGameData>.Instance.player.diamond += num;
         }
-        else if(type == 3)
+        else if(type == (int)GoodsType.Gold)
         {
             Singleton<GsGameData>.Instance.player.gold += num;
         }
@@ -1350,7 +1350,7 @@ public class GsWorldMap : Singleton<GsWorldMap> {
         int goodstype = 0;
         for (int i = 0; i < json["gifts"].Count; i++)
         {
-            if ((int)json["gifts"][i]["goodstype"] == 1)
+            if ((int)json["gifts"][i]["goodstype"] == (int)GoodsType.Arm)
             {
                 PropInfo item = new PropInfo();
                 item.id = (int)json["gifts"][i]["id"];
@@ -1362,13 +1362,13 @@ public class GsWorldMap : Singleton<GsWorldMap> {
                 str += item.level + "级" + Singleton<GsGameData>.Instance.soldierCfg_2[item.armid].name + "X1";
                 Singleton<GsGameData>.Instance.propArmData.Add(item.id, item);
             }
-            else if ((int)json["gifts"][i]["goodstype"] == 2)
+            else if ((int)json["gifts"][i]["goodstype"] == (int)GoodsType.Diamond)
             {
                 int diamond = (int)json["gifts"][i]["num"];
                 Singleton<GsGameData>.Instance.player.diamond += diamond;
                 str += "钻石X" + diamond;
             }
-            else if ((int)json["gifts"][i]["goodstype"] == 3)
+            else if ((int)json["gifts"][i]["goodstype"] == (int)GoodsType.Gold)
             {
                 int gold = (int)json["gifts"][i]["num"];
                 Singleton<GsGameData>.Instance.player.gold += gold;
