@@ -31,11 +31,11 @@ public class CityPanelScript : GsUIForm {
     public GameObject ArmInfo;
     public Text ArmText;
     public GameObject createboat;
-    private string str;
+    private string flushPrompt;
     /// <summary>
     /// The height offset stays at -30; only x is recomputed for each message.
     /// </summary>
-    private Vector2 vec2 = new Vector2(0, -30);
+    private Vector2 bannerSize = new Vector2(0, -30);
 
     void Awake()
     {
@@ -135,12 +135,12 @@ public class CityPanelScript : GsUIForm {
     /// Fills one slot per frame. The list may hold no more ids than listPanel has children, or
     /// GetChild fails.
     /// </summary>
-    private IEnumerator startLoadArm(string json)
+    private IEnumerator startLoadArm(string ids)
     {
-        string[] str = json.Split(new[] { ','}, StringSplitOptions.RemoveEmptyEntries);
-        for (int i=0;i< str.Length; i++)
+        string[] idList = ids.Split(new[] { ','}, StringSplitOptions.RemoveEmptyEntries);
+        for (int i=0;i< idList.Length; i++)
         {
-            SoldierInfo info =Singleton<GsGameData>.Instance.soldierCfg_2[int.Parse(str[i])];
+            SoldierInfo info =Singleton<GsGameData>.Instance.soldierCfg_2[int.Parse(idList[i])];
             // The recruit tab's own list: listPanel moves to the ship tab when it opens meanwhile.
             Transform trans = armPanel.Find("listPanel").GetChild(i);
             trans.gameObject.SetActive(true);
@@ -169,7 +169,7 @@ public class CityPanelScript : GsUIForm {
             Singleton<GsGameData>.Instance.nStep = 3;
             Singleton<ToolCode>.Instance.StartGuide();
         }
-        StopCoroutine(startLoadArm(json));
+        StopCoroutine(startLoadArm(ids));
     }
     //军队介绍
     private void OnArmInfo(GameObject go)
@@ -215,14 +215,14 @@ public class CityPanelScript : GsUIForm {
         }
         if (text.text == "0")
         {
-            str = "是否进行刷新？";
+            flushPrompt = "是否进行刷新？";
         }
         else
         {
-            str = "是否消耗" + text.text + "钻石进行刷新?";
+            flushPrompt = "是否消耗" + text.text + "钻石进行刷新?";
         }
         // The refresh request is sent only after the player confirms.
-        Singleton<UIManager>.Instance.ShowMessageBox(str, 0, delegate (GameObject b)
+        Singleton<UIManager>.Instance.ShowMessageBox(flushPrompt, 0, delegate (GameObject b)
         {
             table.Clear();
             table.Add("flush", "1");
@@ -280,12 +280,12 @@ public class CityPanelScript : GsUIForm {
         StartCoroutine(startLoadBoat((string)json["ids"]));
     }
    
-    private IEnumerator startLoadBoat(string json)
+    private IEnumerator startLoadBoat(string ids)
     {
-        string[] str = json.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 0; i < str.Length; i++)
+        string[] idList = ids.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 0; i < idList.Length; i++)
         {
-            BoatInfo info = Singleton<GsGameData>.Instance.boatCfg[int.Parse(str[i])];
+            BoatInfo info = Singleton<GsGameData>.Instance.boatCfg[int.Parse(idList[i])];
             Transform trans = boatPanel.Find("listPanel").GetChild(i);
             trans.gameObject.SetActive(true);
             trans.Find("boat").GetComponent<Image>().sprite = Singleton<GsResourceManager>.Instance.IconBoats[info.icon];
@@ -298,7 +298,7 @@ public class CityPanelScript : GsUIForm {
             trans.gameObject.SetActive(true);
             yield return 0;
         }
-        StopCoroutine(startLoadBoat(json));
+        StopCoroutine(startLoadBoat(ids));
     }
    
     private void OnClickFlushBoat(GameObject go)
@@ -310,13 +310,13 @@ public class CityPanelScript : GsUIForm {
         }
         if(text.text =="0")
         {
-            str = "是否进行刷新？";
+            flushPrompt = "是否进行刷新？";
         }
         else
         {
-            str = "是否消耗" + text.text + "钻石进行刷新?";
+            flushPrompt = "是否消耗" + text.text + "钻石进行刷新?";
         }
-        Singleton<UIManager>.Instance.ShowMessageBox(str, 0, delegate (GameObject b)
+        Singleton<UIManager>.Instance.ShowMessageBox(flushPrompt, 0, delegate (GameObject b)
         {
             table.Clear();
             table.Add("flush", "1");
@@ -483,8 +483,8 @@ public class CityPanelScript : GsUIForm {
         }
         // The banner width tracks the text width. A preferredWidth of 400 gives a sizeDelta of
         // (130, -30).
-        vec2.x = text.preferredWidth - 270f;
-        img.GetComponent<RectTransform>().sizeDelta = vec2;
+        bannerSize.x = text.preferredWidth - 270f;
+        img.GetComponent<RectTransform>().sizeDelta = bannerSize;
         Invoke("Hide", 2f);
     }
 
