@@ -20,7 +20,7 @@ public class FlagPanelScript : GsUIForm
     public Button btn_save;                                     //保存按钮
     public Button btn_close;                                    //关闭按钮
 
-    private Toggle cuurentItem;                                 //当前选择切换按钮
+    private Toggle currentItem;                                 //当前选择切换按钮
     private List<GameObject> contentObjs;
     private Hashtable table;
     private int currentFlag;
@@ -54,11 +54,11 @@ public class FlagPanelScript : GsUIForm
     public void SelectItem(Toggle go)
     {
         // Toggle events repeat for the same toggle, so only a change of toggle rebuilds the list.
-        if (go == cuurentItem)
+        if (go == currentItem)
         {
             return;
         }
-        cuurentItem = go;
+        currentItem = go;
         if (go.isOn)
         {
             infoPanel.gameObject.SetActive(false);
@@ -69,11 +69,11 @@ public class FlagPanelScript : GsUIForm
 
             destroyListObj(contentObjs);
             // Lists flags of that type, cheapest first.
-            var selst = from flag in Singleton<GsGameData>.Instance.flagCfg.Values
+            var flagList = from flag in Singleton<GsGameData>.Instance.flagCfg.Values
                 where flag.type == int.Parse(goName[1])
                 orderby flag.price
                 select flag;
-            foreach (var flagInfo in selst)
+            foreach (var flagInfo in flagList)
             {
                 GameObject item;
                 if (flagInfo.type == 1)
