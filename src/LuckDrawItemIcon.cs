@@ -125,15 +125,14 @@ public class LuckDrawItemIcon : Singleton<LuckDrawItemIcon>
                 {
                     // The unit record comes from json["lottery"]["arm"], not from info. info.code
                     // only feeds the card display below.
-                    PropInfo info1 = JsonUtility.FromJson<PropInfo>(json["lottery"]["arm"].ToJson());
-                    info1.type = Singleton<GsGameData>.Instance.soldierCfg_1[info1.armid+"_"+info1.level].soldierType;
-                    Singleton<GsGameData>.Instance.propArmData.Add(info1.id, info1);
+                    PropInfo arm = JsonUtility.FromJson<PropInfo>(json["lottery"]["arm"].ToJson());
+                    arm.type = Singleton<GsGameData>.Instance.soldierCfg_1[arm.armid+"_"+arm.level].soldierType;
+                    Singleton<GsGameData>.Instance.propArmData.Add(arm.id, arm);
                 }
             }
             else if (info.goodstype == 3)
             {
-                int type = info.code;
-                Singleton<GsGameData>.Instance.propBoatData.Add(type);
+                Singleton<GsGameData>.Instance.propBoatData.Add(info.code);
             }
             else if (info.goodstype == 4)
             {
