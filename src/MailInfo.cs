@@ -130,46 +130,46 @@ public class MailInfo : Singleton<MailInfo>
                     Enclosure.transform.localPosition = new Vector3(102, detailsDec.preferredHeight - 180, 0);
                 }
                 //设置领取文字
-                string[] strAry = mailInfo.attach.Split(',');
+                string[] items = mailInfo.attach.Split(',');
                 StringBuilder sb = new StringBuilder();
 
-                for (int j = 0; j < strAry.Length; j++)
+                for (int j = 0; j < items.Length; j++)
                 {
                     int n;
-                    string[] strAry2 = strAry[j].Split(':');
-                    if (strAry2[0] == "b")
+                    string[] pair = items[j].Split(':');
+                    if (pair[0] == "b")
                     {
-                        if (Singleton<ToolCode>.Instance.IsNumber(strAry2[1], out n))
+                        if (Singleton<ToolCode>.Instance.IsNumber(pair[1], out n))
                         {
-                            sb.Append(Singleton<GsGameData>.Instance.boatCfg[int.Parse(strAry2[1])].name + "X1, ");
+                            sb.Append(Singleton<GsGameData>.Instance.boatCfg[int.Parse(pair[1])].name + "X1, ");
                         }
                     }
-                    else if (strAry2[0] == "s")
+                    else if (pair[0] == "s")
                     {
-                        if (Singleton<ToolCode>.Instance.IsNumber(strAry2[1], out n))
+                        if (Singleton<ToolCode>.Instance.IsNumber(pair[1], out n))
                         {
-                            sb.Append(Singleton<GsGameData>.Instance.soldierCfg_2[int.Parse(strAry2[1])].name + "X1, ");
+                            sb.Append(Singleton<GsGameData>.Instance.soldierCfg_2[int.Parse(pair[1])].name + "X1, ");
                         }
                     }
-                    else if (strAry2[0] == "d")
+                    else if (pair[0] == "d")
                     {
-                        if (Singleton<ToolCode>.Instance.IsNumber(strAry2[1], out n))
+                        if (Singleton<ToolCode>.Instance.IsNumber(pair[1], out n))
                         {
-                            sb.Append("钻石X" + strAry2[1] + ", ");
+                            sb.Append("钻石X" + pair[1] + ", ");
                         }
                     }
-                    else if (strAry2[0] == "g")
+                    else if (pair[0] == "g")
                     {
-                        if (Singleton<ToolCode>.Instance.IsNumber(strAry2[1], out n))
+                        if (Singleton<ToolCode>.Instance.IsNumber(pair[1], out n))
                         {
-                            sb.Append("金币X" + strAry2[1] + ", ");
+                            sb.Append("金币X" + pair[1] + ", ");
                         }
                     }
-                    else if (strAry2[0] == "f")
+                    else if (pair[0] == "f")
                     {
-                        if (Singleton<ToolCode>.Instance.IsNumber(strAry2[1], out n))
+                        if (Singleton<ToolCode>.Instance.IsNumber(pair[1], out n))
                         {
-                            sb.Append(Singleton<GsGameData>.Instance.DicFragment[int.Parse(strAry2[1])].title + "X1, ");
+                            sb.Append(Singleton<GsGameData>.Instance.DicFragment[int.Parse(pair[1])].title + "X1, ");
                         }
                     }
                 }

@@ -116,10 +116,10 @@ public class MailPanel : GsUIForm
     {
         Singleton<UIManager>.Instance.EndWaiting();
         // Each key's presence is tested by substring search on the whole serialized reply.
-        string str = json.ToJson();
-        int m = 0;
+        string reply = json.ToJson();
+        int armCount = 0;
         //武器
-        if (str.Contains("alist"))
+        if (reply.Contains("alist"))
         {
             for (int i = 0; i < json["alist"].Count; i++)
 			{
@@ -132,60 +132,60 @@ public class MailPanel : GsUIForm
                 Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.soldierCfg_1[info.armid + "_" + info.level].name + "X1", i * 0.5f, 0f);
                 
 			}
-            m = json["alist"].Count;
+            armCount = json["alist"].Count;
         }
         else
         {
-            m = 0;
+            armCount = 0;
         }
         //船
-        int s = 0;
-        if (str.Contains("blist"))
+        int boatCount = 0;
+        if (reply.Contains("blist"))
         {
             for (int j = 0; j < json["blist"].Count; j++)
             {
                 int id = (int)json["blist"][j];
                 Singleton<GsGameData>.Instance.propBoatData.Add(id);
-                Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.boatCfg[id].name + "X1", (j + m) * 0.5f, 0f);
+                Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.boatCfg[id].name + "X1", (j + armCount) * 0.5f, 0f);
             }
-            s = json["blist"].Count;
+            boatCount = json["blist"].Count;
         }
         else
         {
-            s = 0;
+            boatCount = 0;
         }
 
         //金币
-        int j1 = 0;
-        if (str.Contains("gold"))
+        int goldCount = 0;
+        if (reply.Contains("gold"))
         {
-            Singleton<UIManager>.Instance.ShowMessage("获得金币X" + json["gold"].ToString(), (s + m) * 0.5f, 0f);
+            Singleton<UIManager>.Instance.ShowMessage("获得金币X" + json["gold"].ToString(), (boatCount + armCount) * 0.5f, 0f);
             Singleton<GsGameData>.Instance.player.gold += (int)json["gold"];
             Messenger.Broadcast("glodNum");
-            j1 = 1;
+            goldCount = 1;
         }
         else
         {
-            j1 = 0;
+            goldCount = 0;
         }
 
         //钻石
-        int k1 = 0;
-        if (str.Contains("diamond"))
+        int diamondCount = 0;
+        if (reply.Contains("diamond"))
         {
-            Singleton<UIManager>.Instance.ShowMessage("获得钻石X" + json["diamond"].ToString(), (s + m + j1) * 0.5f, 0f);
+            Singleton<UIManager>.Instance.ShowMessage("获得钻石X" + json["diamond"].ToString(), (boatCount + armCount + goldCount) * 0.5f, 0f);
             Singleton<GsGameData>.Instance.player.diamond +=(int)json["diamond"];
             Messenger.Broadcast("diamondNum");
-            k1 = 1;
+            diamondCount = 1;
         }
          else
         {
-            k1 = 0;
+            diamondCount = 0;
         }
 
         //碎片
         int n = 0;
-        if (str.Contains("flist"))
+        if (reply.Contains("flist"))
         {
             for (n = 0; n < json["flist"].Count; n++)
             {
@@ -198,7 +198,7 @@ public class MailPanel : GsUIForm
                     Singleton<GsGameData>.Instance.ListFragment[(int)json["flist"][n]]++;
                 }
 
-                Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.DicFragment[(int)json["flist"][n]].title, (s + m + j1 + k1 + n) * 0.5f, 0f);
+                Singleton<UIManager>.Instance.ShowMessage("获得" + Singleton<GsGameData>.Instance.DicFragment[(int)json["flist"][n]].title, (boatCount + armCount + goldCount + diamondCount + n) * 0.5f, 0f);
             }
         }
         
@@ -210,8 +210,7 @@ public class MailPanel : GsUIForm
                 Singleton<GsGameData>.Instance.DicMail[Singleton<GsGameData>.Instance.MailIdList[i]].hasget = 1;
             }
 
-            int code = Singleton<GsGameData>.Instance.MailIdList[i];
-            RefreshUI(code.ToString());
+            RefreshUI(Singleton<GsGameData>.Instance.MailIdList[i].ToString());
         }
         Singleton<GsGameData>.Instance.MailIdList.Clear();
         Singleton<ShowMail>.Instance.RefreshUI();
