@@ -62,13 +62,13 @@ public class Homeland : Singleton<Homeland>
     public void CreateHomeInfo(GirlInfo info)
     {
         // The homeInfo child is the template; each entry gets a clone that is named by its icon.
-        GameObject _buy = Instantiate(goHomeInfo.gameObject, goHomeInfo.transform.position, goHomeInfo.transform.rotation) as GameObject;
-        if (_buy != null)
+        GameObject card = Instantiate(goHomeInfo.gameObject, goHomeInfo.transform.position, goHomeInfo.transform.rotation);
+        if (card != null)
         {
-            _buy.transform.SetParent(UIgrid.transform, false);
-            _buy.GetComponent<homeInfo>().HomeInfoInit(info);
-            _buy.gameObject.SetActive(true);
-            _buy.name = info.icon;
+            card.transform.SetParent(UIgrid.transform, false);
+            card.GetComponent<homeInfo>().HomeInfoInit(info);
+            card.gameObject.SetActive(true);
+            card.name = info.icon;
         }
     }
 

@@ -205,8 +205,7 @@ public class homeInfo : MonoBehaviour {
     /// </summary>
     private string Convert(float num)
     {
-        string str = num * 100 + "%";
-        return str;
+        return num * 100 + "%";
         
     }
     /// <summary>
