@@ -17,14 +17,14 @@ public class ActivityPanel : GsUIForm {
         table = new Hashtable();
         // The listener is added in Awake so it is in place before Start sends the request.
         // OnDestroy removes it.
-        Messenger.AddListener<JsonData>("activitylist",OnCompeleActivity);
+        Messenger.AddListener<JsonData>("activitylist",OnCompleteActivity);
         EventTriggerListener.Get(btn_close.gameObject).onClick = OnClose;
     }
 
     void Start() {
         table.Clear();
         Singleton<GsGameNet>.Instance.GetGameData("activitylist", table);
-        // The waiting indicator stays up until OnCompeleActivity ends it.
+        // The waiting indicator stays up until OnCompleteActivity ends it.
         Singleton<UIManager>.Instance.StartWaiting(0);
     }
 
@@ -33,7 +33,7 @@ public class ActivityPanel : GsUIForm {
     }
 
     //将活动列表的数据装载到UI上
-    private void OnCompeleActivity(JsonData json) {
+    private void OnCompleteActivity(JsonData json) {
         Singleton<UIManager>.Instance.EndWaiting();
         // Existing items are cleared first, so a repeated reply does not stack duplicate entries.
         if (parent.childCount > 0) {
@@ -58,6 +58,6 @@ public class ActivityPanel : GsUIForm {
 
     void OnDestroy() {
         table.Clear();
-        Messenger.RemoveListener<JsonData>("activitylist", OnCompeleActivity);
+        Messenger.RemoveListener<JsonData>("activitylist", OnCompleteActivity);
     }
 }

@@ -73,12 +73,11 @@ public class CompletionDegree : GsUIForm
         // The reply is split on commas and its last element is skipped. With "3,5," that last
         // element is the empty tail.
         Singleton<GsGameData>.Instance.strGuideid += json.ToString();
-        string b = json.ToString();
-        string[] str= b.Split(',');
+        string[] ids= json.ToString().Split(',');
         float time = 0f;
-        for(int i=0;i<str.Length-1;i++)
+        for(int i=0;i<ids.Length-1;i++)
         {
-           int diamond = Singleton<GsGameData>.Instance.DicXploreCfg[int.Parse(str[i])].diamond;
+           int diamond = Singleton<GsGameData>.Instance.DicXploreCfg[int.Parse(ids[i])].diamond;
             if(diamond>0)
             {
                 // Each message is delayed 0.4 s after the previous one: 0.4, 0.8, 1.2 and so on.

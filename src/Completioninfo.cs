@@ -26,10 +26,10 @@ public class Completioninfo : MonoBehaviour
             bool isHave = false;
             // strGuideid is read as a comma-separated list of ids, and a match shows the "already"
             // label instead. IsReceive is set only for a reached entry that has no match.
-            string[] strTemp = Singleton<GsGameData>.Instance.strGuideid.Split(',');
-            for (int i = 0; i < strTemp.Length; i++)
+            string[] claimedIds = Singleton<GsGameData>.Instance.strGuideid.Split(',');
+            for (int i = 0; i < claimedIds.Length; i++)
             {
-                if (strTemp[i] == Xplore.id.ToString())
+                if (claimedIds[i] == Xplore.id.ToString())
                 {
                     isHave = true;
                 }

@@ -76,7 +76,7 @@ public class OnekeyEat : Singleton<OnekeyEat>
     /// Checks run in order: no soldiers, all at full mood, not enough gold. Gold is compared with
     /// the totals from the last InitInfo.
     /// </summary>
-    public void quickEat(int type, string str)
+    public void quickEat(int type, string ids)
     {
         if(type==1)            //船上
         {
@@ -120,7 +120,7 @@ public class OnekeyEat : Singleton<OnekeyEat>
         }
 
         table.Clear();
-        table.Add("ids", str);
+        table.Add("ids", ids);
         table.Add("yjcj", "1");             //是否可以吃加成
         // The request sends the id string cached by the last InitInfo.
         Singleton<GsGameNet>.Instance.GetGameData("eat", table);
