@@ -154,7 +154,7 @@ public class homeInfo : MonoBehaviour {
                         if (info.id == "mz1008")
                         {
                             imEat.sprite = sprite[1];
-                            imEat.transform.GetChild(0).GetComponent<Image>().sprite = sprite[4]; ;
+                            imEat.transform.GetChild(0).GetComponent<Image>().sprite = sprite[4];
                             eatRedPoint.SetActive(false);
                         }
                         else
@@ -485,7 +485,7 @@ public class homeInfo : MonoBehaviour {
             if (id == "mz1008")
             {
                 imEat.sprite = sprite[1];
-                imEat.transform.GetChild(0).GetComponent<Image>().sprite = sprite[4]; ;
+                imEat.transform.GetChild(0).GetComponent<Image>().sprite = sprite[4];
                 eatRedPoint.SetActive(false);
                
             }
