@@ -51,30 +51,30 @@ public class AtomicBombScript : MonoBehaviour {
         // text, not added: "12_3" gives ArmID 12 and config key 123.
         var id = armParent.name.Split('_');
         ArmID = int.Parse(id[0]);
-        var id1 = id[0] + id[1];
-        weapon = GsGameData.Instance.weaponCfg[int.Parse(id1)];
+        var weaponId = id[0] + id[1];
+        weapon = GsGameData.Instance.weaponCfg[int.Parse(weaponId)];
         bullet = GsGameData.Instance.bulletCfg[weapon.bulletID];
         _isEnemy = armParent.GetComponent<PlayerManage>().IsEnemy;
         // Starting at the full cooldown delays the first drop by one attack interval.
         _currentTime = weapon.attackCD;
         if (!_isEnemy)
         {
-            var int1 = ToolCode.Instance.IsExist("mz1010", 10);
-            if (int1 >= 0)
+            var damageGirl = ToolCode.Instance.IsExist("mz1010", 10);
+            if (damageGirl >= 0)
             {
                 // Bonuses apply only to the player side, and each cast truncates. Base 10 with
                 // effect 0.25 gives 12, then IntegAddattack 0.5 gives 18.
-                damage = bullet.damage + (int)(bullet.damage * GsGameData.Instance.girlList[int1].effectvalue);
+                damage = bullet.damage + (int)(bullet.damage * GsGameData.Instance.girlList[damageGirl].effectvalue);
             }
             else
             {
                 damage = bullet.damage;
             }
             damage = damage + (int)(damage * GsGameData.Instance.IntegAddattack);
-            var int2 = ToolCode.Instance.IsExist("mz1009", 9);
-            if (int2 >= 0)
+            var speedGirl = ToolCode.Instance.IsExist("mz1009", 9);
+            if (speedGirl >= 0)
             {
-                var addSpeed = bullet.shootSpeed * GsGameData.Instance.girlList[int2].effectvalue;
+                var addSpeed = bullet.shootSpeed * GsGameData.Instance.girlList[speedGirl].effectvalue;
                 shootSpeed = bullet.shootSpeed + addSpeed;
             }
             else

@@ -79,27 +79,27 @@ public class BulletScript : MonoBehaviour
     {
         var id = playerbody.parent.name.Split('_');
         armID = int.Parse(id[0]);
-        var id1 = id[0] + id[1];
-        weapon = GsGameData.Instance.weaponCfg[int.Parse(id1)];
+        var weaponId = id[0] + id[1];
+        weapon = GsGameData.Instance.weaponCfg[int.Parse(weaponId)];
         bullet = GsGameData.Instance.bulletCfg[weapon.bulletID];
         // colliderType decides which opposing Magic projectiles cancel this one.
         _colliderType = bullet.colliderType;
         if (!_isEnemy)
         {
-            var int1 = ToolCode.Instance.IsExist("mz1010", 10);
-            if (int1 >= 0)
+            var damageGirl = ToolCode.Instance.IsExist("mz1010", 10);
+            if (damageGirl >= 0)
             {
-                damage = bullet.damage + (int)(bullet.damage * GsGameData.Instance.girlList[int1].effectvalue);
+                damage = bullet.damage + (int)(bullet.damage * GsGameData.Instance.girlList[damageGirl].effectvalue);
             }
             else
             {
                 damage = bullet.damage;
             }
             damage = damage + (int)(damage*GsGameData.Instance.IntegAddattack);
-            var int2 = ToolCode.Instance.IsExist("mz1009", 9);
-            if (int2 >= 0)
+            var speedGirl = ToolCode.Instance.IsExist("mz1009", 9);
+            if (speedGirl >= 0)
             {
-                var addSpeed = bullet.shootSpeed * GsGameData.Instance.girlList[int2].effectvalue;
+                var addSpeed = bullet.shootSpeed * GsGameData.Instance.girlList[speedGirl].effectvalue;
                 shootSpeed = bullet.shootSpeed + addSpeed;
             }
             else

@@ -30,8 +30,8 @@ public class JiejieScript : MonoBehaviour
     {
         string[] strName = armParent.name.Split('_');
         ArmID = int.Parse(strName[0]);
-        string str1 = strName[0] + strName[1];
-        weapon = Singleton<GsGameData>.Instance.weaponCfg[int.Parse(str1)];
+        string weaponId = strName[0] + strName[1];
+        weapon = Singleton<GsGameData>.Instance.weaponCfg[int.Parse(weaponId)];
         // The first shot waits one full attackCD after StartWar.
         _currentTime = weapon.attackCD;
         _isEnemy = armParent.GetComponent<PlayerManage>().IsEnemy;

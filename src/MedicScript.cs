@@ -30,8 +30,8 @@ public class MedicScript : MonoBehaviour
 
         // The weaponCfg key joins the first two name parts, for example "12_3" gives 123.
         // int.Parse throws if either part is not numeric.
-        string str1 = strName[0] + strName[1];
-        weapon = Singleton<GsGameData>.Instance.weaponCfg[int.Parse(str1)];
+        string weaponId = strName[0] + strName[1];
+        weapon = Singleton<GsGameData>.Instance.weaponCfg[int.Parse(weaponId)];
         _isEnemy = armParent.GetComponent<PlayerManage>().IsEnemy;
         _currentTime = weapon.attackCD;
     }

@@ -35,8 +35,8 @@ public class ShootScript : MonoBehaviour {
 
         ArmID = int.Parse(strName[0]);
 
-        string str1 = strName[0] + strName[1];
-        weapon = Singleton<GsGameData>.Instance.weaponCfg[int.Parse(str1)];
+        string weaponId = strName[0] + strName[1];
+        weapon = Singleton<GsGameData>.Instance.weaponCfg[int.Parse(weaponId)];
 
         aniTrans = transform.parent;
         // The first volley comes 0.5 s in, not after attackCD.

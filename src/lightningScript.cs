@@ -45,8 +45,8 @@ public class lightningScript : MonoBehaviour {
 		// A name like "12_3" gives ArmID 12 and weapon key 123.
 		string[] strs = armParent.name.Split (new char[]{ '_' });
 		ArmID = int.Parse (strs [0]);
-		string path_name = strs [0]+strs [1];
-		weapon =Singleton< GsGameData> .Instance.weaponCfg[int.Parse(path_name)];
+		string weaponId = strs [0]+strs [1];
+		weapon =Singleton< GsGameData> .Instance.weaponCfg[int.Parse(weaponId)];
 		bullet =Singleton<GsGameData>. Instance.bulletCfg[weapon.bulletID];
 		_isEnemy = armParent.GetComponent<PlayerManage> ().IsEnemy;
 		// The first strike comes one full attackCD after the war starts.
@@ -54,12 +54,12 @@ public class lightningScript : MonoBehaviour {
 		if(!_isEnemy)
 		{
 			//玩家穿戴时装后，物理攻击和魔法攻击增加
-			int Index=Singleton<ToolCode>.Instance.IsExist("mz1010",10);
-			if(Index>=0)
+			int damageGirl=Singleton<ToolCode>.Instance.IsExist("mz1010",10);
+			if(damageGirl>=0)
 			{
 				// Bonuses stack and truncate. For example, damage 100 with effect 0.2 gives 120,
 				// then IntegAddattack 0.1 gives 132.
-				damage=bullet.damage+(int)(bullet.damage*Singleton<GsGameData>.Instance.girlList[Index].effectvalue);
+				damage=bullet.damage+(int)(bullet.damage*Singleton<GsGameData>.Instance.girlList[damageGirl].effectvalue);
 			}
 			else
 			{
@@ -68,11 +68,11 @@ public class lightningScript : MonoBehaviour {
 			//玩家穿戴时装后，增加集结号加成
 			damage=damage+(int)( damage*Singleton<GsGameData>.Instance.IntegAddattack);
 			//玩家穿戴时装后，炮弹速度上升
-			int Index1=Singleton<ToolCode>.Instance.IsExist("mz1009",9);
-			if(Index1>=0)
+			int speedGirl=Singleton<ToolCode>.Instance.IsExist("mz1009",9);
+			if(speedGirl>=0)
 			{
-				float temp=bullet.shootSpeed *Singleton<GsGameData>.Instance.girlList[Index1].effectvalue;
-				shootSpeed=bullet.shootSpeed +temp;
+				float addSpeed=bullet.shootSpeed *Singleton<GsGameData>.Instance.girlList[speedGirl].effectvalue;
+				shootSpeed=bullet.shootSpeed +addSpeed;
 			}
 			else
 			{
