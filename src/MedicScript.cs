@@ -164,9 +164,9 @@ public class MedicScript : MonoBehaviour
         {
             // Rotates to -135° in 0.3 s and back again (Yoyo, 2 loops), 0.6 s in all. The heal is
             // applied at once, not when the swing ends.
-            var seqqmz = DOTween.Sequence();
-            seqqmz.Append(transform.parent.DOLocalRotate(new Vector3(0f, 0f, -135f), 0.3f, RotateMode.Fast).SetEase(Ease.Linear));
-            seqqmz.SetLoops(2, LoopType.Yoyo);
+            var swing = DOTween.Sequence();
+            swing.Append(transform.parent.DOLocalRotate(new Vector3(0f, 0f, -135f), 0.3f, RotateMode.Fast).SetEase(Ease.Linear));
+            swing.SetLoops(2, LoopType.Yoyo);
             startBoatMed();
             Singleton<SoundManage>.Instance.playAudio(AuSource, "TreatmentBoat", 2);
         }

@@ -115,8 +115,8 @@ public class ShootScript : MonoBehaviour {
     public GameObject prefabs;
     bool _isEnemy;
     public Transform playerbody;
-    Vector3 vec1 = new Vector3(0, 0, -90);
-    Vector3 vec2 = new Vector3(0.1f, 0, 0);
+    Vector3 aniRotation = new Vector3(0, 0, -90);
+    Vector3 aniPosition = new Vector3(0.1f, 0, 0);
     //弓箭手的ID
     private int ArmID = 0;
     private WeaponInfo weapon;
@@ -130,12 +130,12 @@ public class ShootScript : MonoBehaviour {
         // Weapon 10005 tilts -90° and shifts 0.1 on x over 0.3 s, then tweens back.
         if (weapon.id == 10005)
         {
-            var seq1dz = DOTween.Sequence();
-            seq1dz.Append(aniTrans.DOLocalRotate(vec1, 0.3f, RotateMode.Fast).SetEase(Ease.Linear));
-            seq1dz.Insert(0f, aniTrans.DOLocalMove(vec2, 0.3f, false));
+            var sequence = DOTween.Sequence();
+            sequence.Append(aniTrans.DOLocalRotate(aniRotation, 0.3f, RotateMode.Fast).SetEase(Ease.Linear));
+            sequence.Insert(0f, aniTrans.DOLocalMove(aniPosition, 0.3f, false));
 
 
-            seq1dz.SetLoops(2, LoopType.Yoyo);
+            sequence.SetLoops(2, LoopType.Yoyo);
 
         }
         else
