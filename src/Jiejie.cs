@@ -42,14 +42,14 @@ public class jiejie : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D collider)
 	{
 		if (collider.gameObject.CompareTag ("Magic")) {
-			BulletScript  box =collider.gameObject.GetComponent<BulletScript>();
-			if(box==null)
+			BulletScript  magic =collider.gameObject.GetComponent<BulletScript>();
+			if(magic==null)
 			{
 				return;
 			}
 			// Only removes "Magic" bullets from the other side whose collider type matches this
 			// weapon's property.
-			if(box.IsEnemy != _isEnemy&& box._colliderType==weapon.property)
+			if(magic.IsEnemy != _isEnemy&& magic._colliderType==weapon.property)
 				Destroy (collider.gameObject);
 		}
 	}
