@@ -15,12 +15,12 @@ public class AtomicBombBullet : MonoBehaviour
     private Transform armParent;
     public AudioSource source;
 
-    public void InitInfo(int nDamage, BulletInfo info, bool isEnemy, Transform pos)
+    public void InitInfo(int nDamage, BulletInfo info, bool isEnemy, Transform arm)
     {
         damage = nDamage;
         bullet = info;
         _isEnemy = isEnemy;
-        armParent = pos;
+        armParent = arm;
         Singleton<SoundManage>.Instance.playAudio(source, "AtomicBomb", 2, false);
         CancelInvoke("HideObj");
         Invoke("HideObj", bullet.leftTime > 0 ? bullet.leftTime : 1f);

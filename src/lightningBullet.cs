@@ -9,12 +9,12 @@ public class lightningBullet : MonoBehaviour {
 	private int ArmID;
 	private Transform armParent;
 	public AudioSource source;
-	public void InitInfo(int nDamage,BulletInfo info, bool isEnemy,Transform pos)
+	public void InitInfo(int nDamage,BulletInfo info, bool isEnemy,Transform arm)
 	{
 		damage = nDamage;
 		bullet = info;
 		_isEnemy = isEnemy;
-		armParent = pos;
+		armParent = arm;
 		Singleton<SoundManage>.Instance.playAudio(source,"Thunder",2, false);
 		// The bullet goes back to the pool one second after each InitInfo, whether or not it hit.
 		Invoke ("HideObj", 1f);
