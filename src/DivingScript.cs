@@ -52,19 +52,19 @@ public class DivingScript : MonoBehaviour {
 				return;
 				if (this.rigidbody.CompareTag ("Player")) {
 					
-					Vector3 v3 = EnemyBox.transform.position - transform.position;
+					Vector3 toBox = EnemyBox.transform.position - transform.position;
 					// For an unrotated transform, res.y equals the direction's x, so it is
 					// positive when the box lies to the right. With zero x, velocity is left as
 					// is.
-					Vector3 res = Vector3.Cross (transform.forward, v3.normalized);
+					Vector3 res = Vector3.Cross (transform.forward, toBox.normalized);
 					if (res.y > 0) {
 						rigidbody.velocity = _movedistance * new Vector2 (1.2f, 0);
 					} else if (res.y < 0) {
 						rigidbody.velocity = _movedistance * new Vector2 (-1.2f, 0);
 					}
 				} else {
-					Vector3 v3 = PlayerBox.transform.position - transform.position;
-					Vector3 res = Vector3.Cross (transform.forward, v3.normalized);
+					Vector3 toBox = PlayerBox.transform.position - transform.position;
+					Vector3 res = Vector3.Cross (transform.forward, toBox.normalized);
 					if (res.y > 0) {
 						rigidbody.velocity = _movedistance * new Vector2 (1.2f, 0);
 					} else if (res.y < 0) {

@@ -103,10 +103,10 @@ public class MoveScript : MonoBehaviour{
                 if (PlayerBox == null || EnemyBox == null) return;
                 if (rigidbody.CompareTag("Player"))
                 {
-                    Vector3 vector3 = EnemyBox.transform.position - transform.position;
+                    Vector3 toBox = EnemyBox.transform.position - transform.position;
                     // With forward = (0,0,1), the cross product is (-v.y, v.x, 0), so dir.y > 0
                     // means the target lies to the right.
-                    Vector3 dir = Vector3.Cross(transform.forward, vector3.normalized);
+                    Vector3 dir = Vector3.Cross(transform.forward, toBox.normalized);
 
                     //判断船外面移动
                     if (dir.y > 0)
@@ -140,8 +140,8 @@ public class MoveScript : MonoBehaviour{
                 }
                 else
                 {
-                    Vector3 vector3 = PlayerBox.transform.position - transform.position;
-                    Vector3 dir = Vector3.Cross(transform.forward, vector3.normalized);
+                    Vector3 toBox = PlayerBox.transform.position - transform.position;
+                    Vector3 dir = Vector3.Cross(transform.forward, toBox.normalized);
 
                     if (dir.y > 0)
                     {
