@@ -71,7 +71,7 @@ public class GsAttack : Singleton<GsAttack>
     /// <summary>
     /// The y of -30 is kept for every speech bubble; only x is recomputed in Speak.
     /// </summary>
-    Vector2 vec2 = new Vector2(0, -30);
+    Vector2 bubbleSize = new Vector2(0, -30);
     /// <summary>
     /// 加载兵种完成
     /// </summary>
@@ -134,9 +134,9 @@ public class GsAttack : Singleton<GsAttack>
         Parent = GameObject.Find("UICanvas/SpeakList");
         Btn_ActingReturn.onClick.AddListener(OnClickReturn);
         // The int overload excludes 3, so this is 1 or 2: even odds of sunny or rain.
-        int nAudio = UnityEngine.Random.Range(1, 3);
-        Debug.Log("随机数：" + nAudio);
-        if (nAudio == 1)//晴天
+        int nWeather = UnityEngine.Random.Range(1, 3);
+        Debug.Log("随机数：" + nWeather);
+        if (nWeather == 1)//晴天
         {
             background.sprite = background_1;
             Sun.SetActive(true);
@@ -528,8 +528,8 @@ public class GsAttack : Singleton<GsAttack>
         Text word = blackImage.transform.Find("messageText").GetComponent<Text>();
         word.text = Singleton<GsGameData>.Instance.DicArmSound[int.Parse(listID[n])].dec;
         // Example: text 200 wide gives a bubble sizeDelta of (110, -30).
-        vec2.x = word.preferredWidth - 90;
-        blackImage.GetComponent<RectTransform>().sizeDelta = vec2;
+        bubbleSize.x = word.preferredWidth - 90;
+        blackImage.GetComponent<RectTransform>().sizeDelta = bubbleSize;
         Singleton<SoundManage>.Instance.playAudio(speak.GetComponent<AudioSource>(),
             "speak_" + listID[n], 2, false);
         StartCoroutine(HideSpeakUI(speak));
@@ -727,7 +727,7 @@ public class GsAttack : Singleton<GsAttack>
             + "_" + Singleton<GsGameData>.Instance.player.posy].easy + "额外获得金币：" + nExtraMoney);
         // The final total is kept so the last frame shows the exact value after the 123-sized
         // steps.
-        int count = ngold + nExtraMoney;
+        int total = ngold + nExtraMoney;
         // Example: 500 extra gives 4 steps of 123, reaching base+492, and the line after the loop
         // shows base+500.
         for (int i = 1; i <= nExtraMoney / 123; i++)
@@ -737,7 +737,7 @@ public class GsAttack : Singleton<GsAttack>
             // A wait this short lasts about one frame per step.
             yield return new WaitForSeconds(0.001f);
         }
-        gold.text = count.ToString();
+        gold.text = total.ToString();
         StopCoroutine(JumpNumber());
     }
 
