@@ -78,9 +78,9 @@ public class BattleVictory : Singleton<BattleVictory> {
     /// 请求记录分享
     /// </summary>
     private void ToShare() {
-        Hashtable table1 = new Hashtable();
-        table1.Clear();
-        Singleton<GsGameNet>.Instance.GetGameData("toshare", table1);
+        Hashtable table = new Hashtable();
+        table.Clear();
+        Singleton<GsGameNet>.Instance.GetGameData("toshare", table);
         Singleton<UIManager>.Instance.StartWaiting(0);
     }
     /// <summary>
